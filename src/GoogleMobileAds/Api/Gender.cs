@@ -1,0 +1,12 @@
+/*
+ * Gender values for an ad request, with Unknown as zero.
+ */
+namespace GoogleMobileAds.Api
+{
+    public enum Gender
+    {
+        Unknown = 0,
+        Male = 1,
+        Female = 2
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MyDebug : MonoBehaviour
+{
+    private void Awake()
+    {
+        Debug.unityLogger.logEnabled = false;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PanelID : MonoBehaviour
+{
+    public EnumCollection.PanelType MyPanelType;
+    public GameObject PreviousPanel;
+} 

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class ParticleEffectRunner : MonoBehaviour
+{
+    public GameObject explosion;
+    public GameObject BoxBroke;
+    public GameObject Merge;
+    public GameObject OpenRandomBox;
+    public Transform starTrialParent;
+    public Transform StarTrialTarget;
+    public float starTrialSpeed;
+    public static ParticleEffectRunner Instance
+    {
+        get;
+        private set;
+    }
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public void RunThisParticle(EnumCollection.ParticleType particleType, Vector3 pos)
+    {
+        switch (particleType)
+        {
+            case EnumCollection.ParticleType.explosion:
+                Instantiate(explosion, pos, Quaternion.identity);
+                break;
+            case EnumCollection.ParticleType.boxBrocke:
+                Instantiate(explosion, pos, Quaternion.identity);
+                break;
+            case EnumCollection.ParticleType.carMerge:
+                Instantiate(Merge, pos, Quaternion.identity);
+                break;
+            case EnumCollection.ParticleType.randomBox:
+                Instantiate(OpenRandomBox, pos, Quaternion.identity);
+                break;
+            case EnumCollection.ParticleType.starTrial:
+                ActiveStarTrialParticle(pos);
+                break;
+       
+        }
+    }
+
+    private void ActiveStarTrialParticle(Vector3 pos)
+    {
+        for (int i = 0; i < starTrialParent.childCount; i++)
+        {
+            var temp = starTrialParent.GetChild(i);
+            if (!temp.gameObject.activeSelf)
+            {
+                temp.GetComponent<ReachTarget>().SetInfo(pos,StarTrialTarget.position,starTrialSpeed);
+                break;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/*
+ * An empty component with no fields or behaviour of its own.
+ */
+using UnityEngine;
+
+public class TempGrideManager : MonoBehaviour {
+}
