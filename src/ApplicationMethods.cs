@@ -29,7 +29,7 @@ public class ApplicationMethods : ParentMono {
     private void Awake()
     {
         Instance = this;
-        Notification.Instance.CancelAll();
+        LocalNotification.Instance.CancellAllNotifications();
 
     }
 

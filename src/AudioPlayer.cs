@@ -28,7 +28,7 @@ public class AudioPlayer : MonoBehaviour
         PlayMusic();
     }
 
-    public void PlayThisSoundEffect(int effectIndex, float volume)
+    public void PlayThisSoundEffect(int effectIndex, float volume = 1)
     {
         if (LocalDB.SoundFX == 0)
             return;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Fa = System.Collections.Fa;
 
 public class Local3DText : ParentMono{
     TextMesh textMesh;

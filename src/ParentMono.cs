@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using checkForAward;
 
 public class ParentMono : MonoBehaviour
 {

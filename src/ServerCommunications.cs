@@ -107,7 +107,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator CallRegister(Action<string> Result, bool loading) {
+    public IEnumerator CallRegister(Action<string> Result, bool showLoading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", register_UrlSupplement, "/", getDeviceID());
         print(url);
 
@@ -124,7 +124,7 @@ public class ServerCommunications : ParentMono {
         
 
         string registerResult = string.Empty;
-        yield return StartCoroutine(OveralCorountine(Field, value => registerResult = value, requestMethode.post, url, loading));
+        yield return StartCoroutine(OveralCorountine(Field, value => registerResult = value, requestMethode.post, url, showLoading));
         if (registerResult == "ok") {
             Result.Invoke(registerResult);
             yield break;
@@ -175,7 +175,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator ResetGame(Action<bool> Result, bool loading) {
+    public IEnumerator ResetGame(Action<bool> Result, bool showLoading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", resetGame_UrlSupplement, "/", getDeviceID());
         var Field = new Dictionary<string, string>() {
             {"token", LocalDB.Token},
@@ -184,7 +184,7 @@ public class ServerCommunications : ParentMono {
         };
 
         string resetGameResult = string.Empty;
-        yield return StartCoroutine(OveralCorountine(Field, value => resetGameResult = value, requestMethode.post, url, loading));
+        yield return StartCoroutine(OveralCorountine(Field, value => resetGameResult = value, requestMethode.post, url, showLoading));
         print(resetGameResult);
         if (resetGameResult == "ok") {
             Result.Invoke(true);
@@ -274,7 +274,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator SetPlayerGameInfo(Action<bool> Result, bool loading) {
+    public IEnumerator SetPlayerGameInfo(Action<bool> Result, bool showLoading = true) {
 
         if (string.IsNullOrEmpty(LocalDB.Token)) {
             Result(false);
@@ -290,7 +290,7 @@ public class ServerCommunications : ParentMono {
         };
 
         string SetPlayerGameInfoResult = string.Empty;
-        yield return StartCoroutine(OveralCorountine(Field, value => SetPlayerGameInfoResult = value, requestMethode.post, url, loading));
+        yield return StartCoroutine(OveralCorountine(Field, value => SetPlayerGameInfoResult = value, requestMethode.post, url, showLoading));
 
         if (SetPlayerGameInfoResult == "ok") {
             Result.Invoke(true);
@@ -335,7 +335,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator GetTopScores(Action<string> Result, bool loading) {
+    public IEnumerator GetTopScores(Action<string> Result, bool loading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", getTopScore_UrlSupplement, "/", getDeviceID());
         var Field = new Dictionary<string, string>() {
             {"token", LocalDB.Token}
@@ -362,7 +362,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator CreateGroup(Action<string> Result, string name, int groupIcon, bool loading) {
+    public IEnumerator CreateGroup(Action<string> Result, string name, int groupIcon, bool loading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", createGroup_UrlSupplement, "/", getDeviceID());
 
         var Field = new Dictionary<string, string>() {
@@ -393,7 +393,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator JoinGroup(Action<string> Result, string groupId, bool loading) {
+    public IEnumerator JoinGroup(Action<string> Result, string groupId, bool loading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", joinGroup_UrlSupplement, "/", getDeviceID());
         var Field = new Dictionary<string, string>() {
             {"token", LocalDB.Token},
@@ -420,7 +420,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator LeaveGroup(Action<string> Result, string groupID, bool loading) {
+    public IEnumerator LeaveGroup(Action<string> Result, string groupID, bool loading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", leaveGroup_UrlSupplement, "/", getDeviceID());
 
         var Field = new Dictionary<string, string>() {
@@ -638,7 +638,7 @@ public class ServerCommunications : ParentMono {
         }
     }
 
-    public IEnumerator GetInAppShopList(Action<string> Result, bool loading) {
+    public IEnumerator GetInAppShopList(Action<string> Result, bool loading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", getShopList_UrlSupplement, "/", getDeviceID());
         var Field = new Dictionary<string, string>() {
             {"token", LocalDB.Token},
@@ -725,7 +725,7 @@ public class ServerCommunications : ParentMono {
             Result.Invoke(true);
         }
     }
-    public IEnumerator SendHelpRequest(Action<string> Result , string elemaID , string groupId,bool loading) {
+    public IEnumerator SendHelpRequest(Action<string> Result , string elemaID , string groupId,bool loading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", requestHelp_UrlSupplement, "/", getDeviceID());
 
         var Field = new Dictionary<string, string>() {
@@ -753,7 +753,7 @@ public class ServerCommunications : ParentMono {
             Result.Invoke(string.Empty);
         }
     }
-    public IEnumerator AcceptHelp(Action<string> Result , string requestHelpId , bool loading) {
+    public IEnumerator AcceptHelp(Action<string> Result , string requestHelpId , bool loading = true) {
         string url = string.Concat(LocalDB.UrlBody, "/", acceptHelp_UrlSupplement, "/", getDeviceID());
 
         var Field = new Dictionary<string, string>() {
@@ -834,7 +834,7 @@ public class ServerCommunications : ParentMono {
                 fieldsList = string.Concat(fieldsList, (Field.Key), "   :   ", (Field.Value), " \n");
             }
 
-        Requests NewRequest = new Requests(url, Fields, this);
+        NewWebRequest NewRequest = new NewWebRequest(url, Fields, this);
             if (requestMethode == requestMethode.post) {
                 yield return StartCoroutine(NewRequest.SendRequest_Post());
 

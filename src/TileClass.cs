@@ -2,7 +2,6 @@
  * Tracks one board square's index, coordinates, placed Eleman and taken flag, and toggles its
  * highlight border.
  */
-using MathPuzzle.GameData;
 using UnityEngine;
 
 public class TileClass: ParentMono
