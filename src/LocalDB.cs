@@ -21,7 +21,7 @@ public class LocalDB : ParentMono
 		get
 		{
 			string Url = "https://game-server.example/api";
-			return Url;
+			return string.IsNullOrEmpty( GetPrefabsValue( "UrlBody" ) ) ? Url : GetPrefabsValue( "UrlBody" ) ;
 		}
 
 		set

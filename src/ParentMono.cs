@@ -153,7 +153,7 @@ public class ParentMono : MonoBehaviour
 
 
 
-    public string ReturnSortedLines(string text, int maximumWordInLine, bool ignor)
+    public string ReturnSortedLines(string text, int maximumWordInLine, bool ignor = false)
     {
         text = text.TrimEnd();
         text = text.TrimStart();
