@@ -115,4 +115,94 @@ public class OnlineTests
         s.Until(() => Session.Active("searchCreatePanel"));
         Assert.Equal("", LocalDB.myGroupId);
     }
+
+    [Fact]
+    public void GroupHelpAskAcceptAndReceive()
+    {
+        string helper = Unique("Helper"), group = Unique("Help");
+        var (device, token) = Other(helper, 10);
+        Post("createGroup", device, ("token", token), ("name", group));
+        string groupId = (string)Post("getMyGroupsInfo", device, ("token", token))["content"][0]["id"].ToString();
+        Post("requestHelp", device, ("token", token), ("element_id", "2"), ("id", groupId));
+        using var s = Ready(Unique("Asker"), j =>
+        {
+            j["maxDiscoveredLevel"].AsInt = 6;
+            j["grideTileState"][3]["level"].AsInt = 2;
+            j["grideTileState"][3]["box"] = "openBox";
+        });
+        Assert.NotNull(GrideManager.Instance.IsThereThisElemanOnTable(2));
+        Post("joinGroup", SystemInfo.deviceUniqueIdentifier, ("token", LocalDB.Token), ("id", groupId));
+        LocalDB.myGroupName = group;
+        s.Click("groupsButton");
+        Func<GroupPlayer> asking = () => UnityEngine.Object.FindObjectsOfType<GroupPlayer>().SingleOrDefault(p => p.helpButton.activeSelf);
+        s.Until(() => Session.Active("helpRequest") && asking() != null);
+
+        // Give the helper the car it asked for: it leaves the board.
+        asking().helpButton.GetComponent<Button>().onClick.Invoke();
+        s.Until(() => (string)Post("getMyGroupsInfo", device, ("token", token))["content"][0]["requests"][0]["status"] == "Accepted");
+        Assert.Null(GrideManager.Instance.IsThereThisElemanOnTable(2));
+        Assert.Equal(-1, LocalDB.playergameInfoJson["grideTileState"][3]["level"].AsInt);
+
+        // Ask the group for a car (level 3 picked from the list), then the helper gives it.
+        s.Click("requestCarButton");
+        Assert.Equal(3, Session.Find("requestCarList").transform.childCount);
+        Session.Find("requestCarList").transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        s.Click("sendHelpRequestButton");
+        s.Until(() => Session.Active("helpPending"));
+        Assert.Equal("car_3", Session.Find("pendingCar").GetComponent<Image>().sprite.name);
+        var mine = Post("getMyGroupsInfo", device, ("token", token))["content"][0]["requests"].AsArray().First(r => (string)r["status"] == "Pending");
+        Post("acceptHelp", device, ("token", token), ("id", mine["id"].ToString()));
+
+        s.Click("closeButton");
+        s.Click("groupsButton");
+        s.Until(() => Session.Active("helpAccepted"));
+        Assert.Equal(helper, Session.TextOf("acceptedBy"));
+        s.Click("receiveCarButton");
+        s.Until(() => Session.Active("helpRequest") && GrideManager.Instance.IsThereThisElemanOnTable(3) != null);
+        var tile = GrideManager.Instance.IsThereThisElemanOnTable(3).GetIndex();
+        Assert.Equal("shopping", LocalDB.ReturnBoxTypeOfThisTile(tile));
+        Assert.Equal(1, LocalDB.playergameInfoJson["totalHelpOthers"].AsInt);
+    }
+
+    static InAppButton[] ShopRows()
+    {
+        var list = Session.Find("inAppList").transform;
+        return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<InAppButton>()).ToArray();
+    }
+
+    static void Paid(string itemId) => Purchaser.Instance.ProcessPurchase(new UnityEngine.Purchasing.PurchaseEventArgs(
+        new UnityEngine.Purchasing.Product(new UnityEngine.Purchasing.ProductDefinition(itemId, itemId, default), new UnityEngine.Purchasing.ProductMetadata(""), true)));
+
+    [Fact]
+    public void InAppShopListsTheServersItemsDeclinesBuyingAndAppliesAPaidPurchase()
+    {
+        using var s = Ready(Unique("Buyer"), j =>
+        {
+            for (int i = 0; i < 3; i++) j["levelsMergeCount"][i].AsInt = LocalDB.confige_LevelMergeCount[i];
+            j["maxDiscoveredLevel"].AsInt = 6;
+            j["grideTileState"][0]["level"].AsInt = 4;
+            j["grideTileState"][0]["box"] = "openBox";
+        });
+        s.Click("iapButton");
+        s.Until(() => Session.Active("inAppList") && ShopRows().Length == 7);
+        Assert.Equal(new[] { "0.99 $", "1.99 $", "1.99 $", "0.99 $", "1.99 $", "3.99 $", "5.99 $" }, ShopRows().Select(r => r.priceInMarket.text));
+
+        // The store stand-in declines every purchase: Oops.
+        ShopRows()[6].buyButton.onClick.Invoke();
+        s.Until(() => Message() != null);
+        Assert.Equal(Describe(EnumCollection.GameText.Oops), Message());
+        Assert.True(ShopRows()[0].buyButton.interactable);
+
+        // A paid coin pack adds the pack's seconds of income; any purchase removes the ads.
+        double cps = LocalDB.ReturnCoinPerSecound_Double(), coins = LocalDB.ReturnCurrentPlayerCoin_Double();
+        Assert.True(cps > 0);
+        Paid("coin_pack_2");
+        Assert.Equal(coins + cps * 108000, LocalDB.ReturnCurrentPlayerCoin_Double());
+        // A paid random-box pack raises the box chance and the list offers its next level.
+        Paid("random_box_1");
+        Assert.Equal(1, LocalDB.ReturnRandomBoxProbability());
+        s.Frames(5);
+        Assert.Equal(1, LocalDB.RetuenRemoveAdsState());
+        Assert.Equal(new[] { "2.99 $", "1.99 $", "0.99 $", "1.99 $", "3.99 $", "5.99 $" }, ShopRows().Select(r => r.priceInMarket.text));
+    }
 }
