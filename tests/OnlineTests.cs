@@ -32,9 +32,9 @@ public class OnlineTests
     }
 
     // A signed-up player past the tutorial, with its saved game info edited, back at main.
-    static Session Ready(string nickname, Action<JSONNode> edit = null)
+    static Session Ready(string nickname, Action<JSONNode> edit = null, string serverUrl = null)
     {
-        var s = new Session();
+        var s = new Session(serverUrl: serverUrl);
         s.SignUp(nickname);
         LocalDB.SetGuidIndex(8);
         edit?.Invoke(LocalDB.playergameInfoJson);
@@ -204,5 +204,82 @@ public class OnlineTests
         s.Frames(5);
         Assert.Equal(1, LocalDB.RetuenRemoveAdsState());
         Assert.Equal(new[] { "2.99 $", "1.99 $", "0.99 $", "1.99 $", "3.99 $", "5.99 $" }, ShopRows().Select(r => r.priceInMarket.text));
+    }
+
+    [Fact]
+    public void ManagerMessagesShowTextImageAndVideoOpenTheirLinksAndAreMarkedWatched()
+    {
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("server-"));
+        System.IO.Directory.CreateDirectory(data);
+        string Msg(int id, string type, string link, string version = "1.0") =>
+            $"{{\"id\":{id},\"created_at\":{id},\"version\":{{\"app_version\":\"{version}\",\"os\":\"Android\"}},\"type\":\"{type}\",\"message\":\"Note {id}\",\"link\":\"{link}\"}}";
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "messages.json"), "[" + string.Join(",", Msg(1, "Only Text", "/ads/1"),
+            Msg(2, "Image", "/media/pic.png"), Msg(3, "Video", "/media/film.mp4"), Msg(4, "Only Text", "/ads/1", "0.9")) + "]");
+        var server = new GameServer.Server(0, data);
+        server.Start();
+        var output = new List<string>();
+        EngineDriver.Output = output.Add;
+        try
+        {
+            using var s = Ready(Unique("Reader"), serverUrl: server.Url);
+            void Next(string panel)
+            {
+                s.Click("messageWatchedButton");
+                Assert.False(Session.Active("ManagerMessagePanel"));
+                SceneManager.LoadScene(1);
+                s.Until(() => Session.Active(panel));
+            }
+            s.Until(() => Session.Active("messageTextPanel"));
+            Assert.StartsWith("Note 1", Session.TextOf("messageText"));
+            Assert.False(Session.Active("messageImagePanel") || Session.Active("messageVideoPanel"));
+            s.Click("openLinkButton");
+            Assert.Contains("OpenURL " + server.Url.Replace("/api", "/ads/1"), output);
+
+            Next("messageImagePanel");
+            Assert.True(PlayerPrefs.HasKey("MessageArchive1"));
+            s.Until(() => !Session.Active("imageLoading"));
+            Assert.NotNull(Session.Find("image").GetComponent<Image>().sprite);
+
+            Next("messageVideoPanel");
+            s.Click("playVideoButton");
+            Assert.Contains("PlayFullScreenMovie " + server.Url.Replace("/api", "/media/film.mp4"), output);
+
+            // Every message watched; the one for another version is never shown.
+            s.Click("messageWatchedButton");
+            SceneManager.LoadScene(1);
+            var until = DateTime.UtcNow.AddSeconds(1);
+            s.Until(() => DateTime.UtcNow > until);
+            Assert.False(Session.Active("ManagerMessagePanel"));
+            Assert.True(PlayerPrefs.HasKey("MessageArchive3"));
+        }
+        finally
+        {
+            EngineDriver.Output = null;
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ResetGameResetsTheServerAndTheLocalGameUploadsItAndReloadsMain()
+    {
+        using var s = Ready(Unique("Restart"), j =>
+        {
+            j["playerTotalCoin"].AsDouble = 5000;
+            j["grideTileState"][2]["level"].AsInt = 3;
+            j["grideTileState"][2]["box"] = "openBox";
+        });
+        LocalDB.myGroupName = "Old";
+        var board = Session.Find("Board");
+        s.Click("settingsButton");
+        s.Click("resetGameMenuButton");
+        s.Click("resetGameButton");
+        s.Until(() => board == null && Session.Active("Board"));
+        Assert.Equal(1f, Time.timeScale, 3);
+        Assert.Equal(0, LocalDB.ReturnCurrentPlayerCoin_Double());
+        Assert.Equal(-1, LocalDB.playergameInfoJson["grideTileState"][2]["level"].AsInt);
+        Assert.Equal(0, LocalDB.ReturnGuidIndex());
+        Assert.Equal("", LocalDB.myGroupName);
+        var info = Post("getPlayerGameInfo", SystemInfo.deviceUniqueIdentifier, ("token", LocalDB.Token))["content"]["game_info"];
+        Assert.Equal(0, (double)info["playerTotalCoin"]);
     }
 }
