@@ -629,6 +629,7 @@ public class ServerCommunications : ParentMono {
             try {
                 var RecivedMassage = JSON.Parse(getUserShoppingList);
                 print(RecivedMassage.ToString());
+                Result.Invoke(RecivedMassage.ToString());
             } catch (Exception e) {
                 Debug.Log(e.Message);
                 Result.Invoke(string.Empty);

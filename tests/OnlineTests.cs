@@ -16,10 +16,12 @@ public class OnlineTests
     static readonly HttpClient Http = new HttpClient();
 
     // Another player, driven by plain HTTP calls to the server stand-in.
-    static JsonNode Post(string what, string device, params (string, string)[] fields)
+    static JsonNode Post(string what, string device, params (string, string)[] fields) => PostTo(Session.Server.Url, what, device, fields);
+
+    static JsonNode PostTo(string api, string what, string device, params (string, string)[] fields)
     {
         var form = new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)));
-        var answer = Http.PostAsync(Session.Server.Url + "/" + what + "/" + device, form).Result;
+        var answer = Http.PostAsync(api + "/" + what + "/" + device, form).Result;
         return JsonNode.Parse(answer.Content.ReadAsStringAsync().Result);
     }
 
@@ -43,6 +45,16 @@ public class OnlineTests
         SceneManager.LoadScene(1);
         s.Frames(5);
         return s;
+    }
+
+    // A server stand-in of the test's own, reading its files from an empty folder.
+    static GameServer.Server OwnServer(out string data)
+    {
+        data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("server-"));
+        System.IO.Directory.CreateDirectory(data);
+        var server = new GameServer.Server(0, data);
+        server.Start();
+        return server;
     }
 
     static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -209,14 +221,11 @@ public class OnlineTests
     [Fact]
     public void ManagerMessagesShowTextImageAndVideoOpenTheirLinksAndAreMarkedWatched()
     {
-        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("server-"));
-        System.IO.Directory.CreateDirectory(data);
         string Msg(int id, string type, string link, string version = "1.0") =>
             $"{{\"id\":{id},\"created_at\":{id},\"version\":{{\"app_version\":\"{version}\",\"os\":\"Android\"}},\"type\":\"{type}\",\"message\":\"Note {id}\",\"link\":\"{link}\"}}";
+        var server = OwnServer(out string data);
         System.IO.File.WriteAllText(System.IO.Path.Combine(data, "messages.json"), "[" + string.Join(",", Msg(1, "Only Text", "/ads/1"),
             Msg(2, "Image", "/media/pic.png"), Msg(3, "Video", "/media/film.mp4"), Msg(4, "Only Text", "/ads/1", "0.9")) + "]");
-        var server = new GameServer.Server(0, data);
-        server.Start();
         var output = new List<string>();
         EngineDriver.Output = output.Add;
         try
@@ -281,5 +290,56 @@ public class OnlineTests
         Assert.Equal("", LocalDB.myGroupName);
         var info = Post("getPlayerGameInfo", SystemInfo.deviceUniqueIdentifier, ("token", LocalDB.Token))["content"]["game_info"];
         Assert.Equal(0, (double)info["playerTotalCoin"]);
+    }
+
+    static T Call<T>(Session s, Func<Action<T>, System.Collections.IEnumerator> call)
+    {
+        T result = default;
+        bool done = false;
+        ServerCommunications.Instanse.StartCoroutine(call(v => { result = v; done = true; }));
+        s.Until(() => done);
+        return result;
+    }
+
+    [Fact]
+    public void ServerCallsNoScreenUsesYetReachTheServerAndReturnItsAnswer()
+    {
+        var server = OwnServer(out string data);
+        try
+        {
+            using var s = new Session(serverUrl: server.Url);
+            s.SignUp(Unique("Caller"));
+            var sc = ServerCommunications.Instanse;
+
+            var config = JSON.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "gameConfig.json")));
+            config["gameConfig"]["levelsMergeCount"][0].AsInt = 7;
+            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "config.json"), config["gameConfig"].ToString());
+            string answer = Call<string>(s, r => sc.GetGameConfig(r, false));
+            Assert.Equal(LocalDB.GameConfige, answer);
+            Assert.Equal(7, LocalDB.confige_LevelMergeCount[0]);
+
+            Assert.False(Call<bool>(s, r => sc.CallCkeckAppVersion(r, false)));
+            (server.AppVersion, server.AppLink, server.ForceUpdate) = (2, "http://127.0.0.1/new", 1);
+            Assert.True(Call<bool>(s, r => sc.CallCkeckAppVersion(r, false)));
+            Assert.Equal(("http://127.0.0.1/new", 1), (LocalDB.NewAppVersioURL, LocalDB.ForceUpdate));
+
+            Assert.True(Call<bool>(s, r => sc.SaveBuyItem(r, "coin_pack_1", false)));
+            Assert.Equal("coin_pack_1", JSON.Parse(Call<string>(s, r => sc.GetPlayerShopList(r, false)))[0]["item_id"].Value);
+            Assert.False(string.IsNullOrEmpty(JSON.Parse(Call<string>(s, r => sc.GetShareToken(r, false)))["share_token"].Value));
+
+            string group = Unique("Top");
+            sc.StartCoroutine(sc.CreateGroup(_ => { }, group, 1));
+            s.Until(() => Call<string>(s, r => sc.GetTopGroups(r, false)).Contains(group));
+
+            // The profile as the server has it now (renamed elsewhere) comes back with the game info.
+            PostTo(server.Url, "setNickname", SystemInfo.deviceUniqueIdentifier, ("token", LocalDB.Token), ("nickname", "Renamed"), ("icon_id", "4"));
+            Assert.True(Call<bool>(s, r => sc.GetPlayerGameInfo(r, false)));
+            Assert.Equal("Renamed", JSON.Parse(LocalDB.playerProfileInfo)["nickname"].Value);
+            Assert.Equal(4, JSON.Parse(LocalDB.playerProfileInfo)["icon_id"].AsInt);
+        }
+        finally
+        {
+            server.Stop();
+        }
     }
 }
