@@ -2,11 +2,13 @@
 // 26 the server calls no screen uses) and the client's error paths, against the server stand-in.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json.Nodes;
 using SimpleJSON;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -50,8 +52,8 @@ public class OnlineTests
     // A server stand-in of the test's own, reading its files from an empty folder.
     static GameServer.Server OwnServer(out string data)
     {
-        data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Unique("server-"));
-        System.IO.Directory.CreateDirectory(data);
+        data = Path.Combine(Path.GetTempPath(), Unique("server-"));
+        Directory.CreateDirectory(data);
         var server = new GameServer.Server(0, data);
         server.Start();
         return server;
@@ -68,11 +70,12 @@ public class OnlineTests
         s.Click("groupsButton");
         s.Until(() => Session.Active("scoreList") && Session.Find("scoreList").transform.childCount == 12);
         var rows = Session.Find("scoreList").transform;
+        var marked = (Color)new Color32(255, 220, 90, 255);
         Assert.Equal("gap(Clone)", rows.GetChild(10).name);
         var mine = rows.GetChild(11).GetComponent<TopScoreMember>();
         Assert.Equal(me, mine.nickname.GetComponent<Text>().text);
-        Assert.Equal((Color)new Color32(255, 220, 90, 255), mine.background.color);
-        Assert.NotEqual((Color)new Color32(255, 220, 90, 255), rows.GetChild(0).GetComponent<Image>().color);
+        Assert.Equal(marked, mine.background.color);
+        Assert.NotEqual(marked, rows.GetChild(0).GetComponent<Image>().color);
         Assert.Equal("1", rows.GetChild(0).GetComponent<TopScoreMember>().orderNumber.text);
     }
 
@@ -134,7 +137,7 @@ public class OnlineTests
         string helper = Unique("Helper"), group = Unique("Help");
         var (device, token) = Other(helper, 10);
         Post("createGroup", device, ("token", token), ("name", group));
-        string groupId = (string)Post("getMyGroupsInfo", device, ("token", token))["content"][0]["id"].ToString();
+        string groupId = Post("getMyGroupsInfo", device, ("token", token))["content"][0]["id"].ToString();
         Post("requestHelp", device, ("token", token), ("element_id", "2"), ("id", groupId));
         using var s = Ready(Unique("Asker"), j =>
         {
@@ -151,6 +154,7 @@ public class OnlineTests
 
         // Give the helper the car it asked for: it leaves the board.
         asking().helpButton.GetComponent<Button>().onClick.Invoke();
+        s.Frames(1);
         s.Until(() => (string)Post("getMyGroupsInfo", device, ("token", token))["content"][0]["requests"][0]["status"] == "Accepted");
         Assert.Null(GrideManager.Instance.IsThereThisElemanOnTable(2));
         Assert.Equal(-1, LocalDB.playergameInfoJson["grideTileState"][3]["level"].AsInt);
@@ -182,8 +186,9 @@ public class OnlineTests
         return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<InAppButton>()).ToArray();
     }
 
-    static void Paid(string itemId) => Purchaser.Instance.ProcessPurchase(new UnityEngine.Purchasing.PurchaseEventArgs(
-        new UnityEngine.Purchasing.Product(new UnityEngine.Purchasing.ProductDefinition(itemId, itemId, default), new UnityEngine.Purchasing.ProductMetadata(""), true)));
+    // The store stand-in never pays: the test reports a paid purchase to the game's own Purchaser.
+    static void Paid(string id) =>
+        Purchaser.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition(id, id, default), new ProductMetadata(""), true)));
 
     [Fact]
     public void InAppShopListsTheServersItemsDeclinesBuyingAndAppliesAPaidPurchase()
@@ -224,7 +229,7 @@ public class OnlineTests
         string Msg(int id, string type, string link, string version = "1.0") =>
             $"{{\"id\":{id},\"created_at\":{id},\"version\":{{\"app_version\":\"{version}\",\"os\":\"Android\"}},\"type\":\"{type}\",\"message\":\"Note {id}\",\"link\":\"{link}\"}}";
         var server = OwnServer(out string data);
-        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "messages.json"), "[" + string.Join(",", Msg(1, "Only Text", "/ads/1"),
+        File.WriteAllText(Path.Combine(data, "messages.json"), "[" + string.Join(",", Msg(1, "Only Text", "/ads/1"),
             Msg(2, "Image", "/media/pic.png"), Msg(3, "Video", "/media/film.mp4"), Msg(4, "Only Text", "/ads/1", "0.9")) + "]");
         var output = new List<string>();
         EngineDriver.Output = output.Add;
@@ -311,9 +316,9 @@ public class OnlineTests
             s.SignUp(Unique("Caller"));
             var sc = ServerCommunications.Instanse;
 
-            var config = JSON.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "gameConfig.json")));
+            var config = JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "gameConfig.json")));
             config["gameConfig"]["levelsMergeCount"][0].AsInt = 7;
-            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "config.json"), config["gameConfig"].ToString());
+            File.WriteAllText(Path.Combine(data, "config.json"), config["gameConfig"].ToString());
             string answer = Call<string>(s, r => sc.GetGameConfig(r, false));
             Assert.Equal(LocalDB.GameConfige, answer);
             Assert.Equal(7, LocalDB.confige_LevelMergeCount[0]);
@@ -340,6 +345,36 @@ public class OnlineTests
         finally
         {
             server.Stop();
+        }
+    }
+
+    [Fact]
+    public void AServerThatIsDownShowsTheConnectionMessage()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string down = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/api";
+        probe.Stop();
+        string connection;
+        using (var s = new Session(serverUrl: down))
+        {
+            connection = Describe(EnumCollection.GameText.InternetConnectionError);
+            s.Type("nicknameField", "Offline");
+            s.Toggle("termsToggle", true);
+            s.Click("registerButton");
+            s.Until(() => Message() != null);
+            Assert.Equal(connection, Message());
+            s.Frames(10);
+            Assert.Equal("entry", s.Scene);
+        }
+        // A signed-up player whose server goes down: the groups panel shows the message and closes.
+        using (var s = Ready(Unique("Later")))
+        {
+            LocalDB.UrlBody = down;
+            s.Click("groupsButton");
+            s.Until(() => Message() != null);
+            s.Until(() => !Session.Active("GroupsPanel"));
+            Assert.Equal(connection, Message());
         }
     }
 }
