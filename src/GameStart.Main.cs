@@ -248,7 +248,7 @@ public static partial class GameStart
         member.playerName = LTxt(member.transform, "name");
         member.playerCoin = LTxt(member.transform, "coins");
         member.RequestedEleman = Img(member.transform, "requestedCar");
-        member.helpButton = Btn(member.transform, "helpButton", member.AceptHelpClicked).gameObject;
+        member.helpButton = Btn(member.transform, "acceptHelpButton", member.AceptHelpClicked).gameObject;
         my.groupPlayer = member.gameObject;
     }
 
