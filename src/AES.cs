@@ -9,7 +9,7 @@ using System.Text;
 
 public static class AES
 {
-    private static readonly byte[] key = Encoding.UTF8.GetBytes("MergeCars-LocalDB-PrefsKey-2018!");
+    private static readonly byte[] key = Encoding.UTF8.GetBytes("LocalDB-PlayerPrefs-AES-Key-0001");
 
     public static string Encrypt(string plainText)
     {

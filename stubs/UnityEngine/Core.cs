@@ -39,24 +39,22 @@ namespace UnityEngine
                 using var doc = JsonDocument.Parse(File.ReadAllText(path));
                 foreach (var section in doc.RootElement.EnumerateObject())
                     foreach (var p in section.Value.EnumerateObject())
-                        data[p.Name] = section.Name == "int" ? p.Value.GetInt32() : section.Name == "float" ? p.Value.GetSingle() : (object)p.Value.GetString();
+                        data[p.Name] = section.Name == "int" ? p.Value.GetInt32() : (object)p.Value.GetString();
                 return data;
             }
         }
 
         public static void Save()
         {
-            var file = new Dictionary<string, Dictionary<string, object>> { ["int"] = new(), ["float"] = new(), ["string"] = new() };
-            foreach (var kv in D) file[kv.Value is int ? "int" : kv.Value is float ? "float" : "string"][kv.Key] = kv.Value;
+            var file = new Dictionary<string, Dictionary<string, object>> { ["int"] = new(), ["string"] = new() };
+            foreach (var kv in D) file[kv.Value is int ? "int" : "string"][kv.Key] = kv.Value;
             File.WriteAllText(path, JsonSerializer.Serialize(file));
         }
         static void Set(string key, object value) { D[key] = value; Save(); }
 
         public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => D.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static bool HasKey(string key) => D.ContainsKey(key);
         public static void DeleteKey(string key) { D.Remove(key); Save(); }
@@ -211,17 +209,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture?.name };
     }
 
     public class Material : Object
     {
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         public void SetInt(string name, int value) => ints[name] = value;
-        public int GetInt(string name) => ints.TryGetValue(name, out var v) ? v : 0;
     }
 
     public class Font : Object
@@ -236,7 +230,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public int sortingOrder;
-        public int sortingLayerID;
         public Material material;
     }
     public class MeshRenderer : Renderer { }
@@ -279,10 +272,9 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        public bool isPlaying { get; private set; }
         public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { name = newName, onTime = clip.onTime };
         public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : null;
-        public bool Play() => isPlaying = true;
+        public bool Play() => true;
     }
 
     public class AudioClip : Object { }
@@ -298,8 +290,6 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
     }
 }
