@@ -19,7 +19,11 @@ namespace EnumCollection
         get_1000_second_gitf,
         register,
         accept_policy,
-        privacy_policy
+        privacy_policy,
+        level_up,
+        board_full,
+        no_car_to_give,
+        new_car
     }
 
     public enum Game3dText { None }

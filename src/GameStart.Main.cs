@@ -281,14 +281,20 @@ public static partial class GameStart
         fake.label1 = labels[0]; fake.label2 = labels[1]; fake.label3 = labels[2]; fake.label4 = labels[3]; fake.label5 = labels[4];
     }
 
-    // Settings (sound, music, notifications, language, the way to reset), profile and reset game.
+    // Settings (sound, music, notifications, the language toggles, the way to reset), profile and reset game.
     static void SettingsPanels(GameSettings settings)
     {
         var t = Panel(PanelType.SettingsPanel).transform;
         settings.soundToggle = Tgl(t, "soundToggle", null, _ => settings.ChangeSoundFXState());
         settings.musicToggle = Tgl(t, "musicToggle", null, _ => settings.ChangeSoundMusictate());
         settings.localNotificationToggle = Tgl(t, "notificationToggle", null, _ => settings.ChangeLocalNotificationState());
-        LanguageDropdown(t, settings);
+        var languages = Add<ToggleGroup>("languages", t);
+        settings.languageToggles = new Toggle[5];
+        for (int i = 0; i < 5; i++)
+        {
+            int index = i;  // as in GameSettings.SetLanguage(int): english, chinese, french, spanish, persian
+            settings.languageToggles[i] = Tgl(languages.transform, "languageToggle" + i, languages, on => { if (on) settings.SetLanguage(index); });
+        }
         Btn(t, "resetGameMenuButton", () => nav.ShowThisPanel(PanelType.ResetGamePanel));
 
         var profile = Panel(PanelType.ProfilePanel).AddComponent<ProfilePanel>();
@@ -309,9 +315,9 @@ public static partial class GameStart
     // The panels the game opens by itself, the exit panel and the manager message.
     static void OtherPanels(Transform coinIcon)
     {
-        Txt(Panel(PanelType.levelUp).transform, "levelUpText", "Level up!");
-        Txt(Panel(PanelType.NotEnoghSpace).transform, "message", "The board is full.");
-        Txt(Panel(PanelType.YouHaveNotThisElemanToHelp).transform, "message", "You have no such car to give.");
+        Txt(Panel(PanelType.levelUp).transform, "levelUpText", "", GameText.level_up);
+        Txt(Panel(PanelType.NotEnoghSpace).transform, "message", "", GameText.board_full);
+        Txt(Panel(PanelType.YouHaveNotThisElemanToHelp).transform, "message", "", GameText.no_car_to_give);
         Btn(Panel(PanelType.ExitPanel).transform, "quitButton", app.Quit);
 
         var bg = Panel(PanelType.BGCoinPanel).AddComponent<BGCoinPanel>();
@@ -324,7 +330,7 @@ public static partial class GameStart
 
         var found = Panel(PanelType.NewElemanDiscovered).AddComponent<NewDiscoverPanel>();
         found.parent = found.gameObject;
-        found.text = Txt(found.transform, "title", "New car!");
+        found.text = Txt(found.transform, "title", "", GameText.new_car);
         found.image = Img(found.transform, "newCarImage");
         found.newElemanLevel = LTxt(found.transform, "newCarName");
 

@@ -133,10 +133,11 @@ public static partial class GameStart
     {
         var loc = Add<Localization>("Localization");
         var dbs = new List<LanguageDB>();
-        foreach (var lang in new[] { Languages.english, Languages.persian })
+        foreach (Languages lang in Enum.GetValues(typeof(Languages)))
         {
             var db = Add<LanguageDB>(lang.ToString(), loc.transform);
-            JsonUtility.FromJsonOverwrite(Data(lang + ".json"), db);
+            // chinese, french and spanish have no texts of their own yet: they show the English ones
+            JsonUtility.FromJsonOverwrite(Data((lang == Languages.persian ? lang : Languages.english) + ".json"), db);
             db.language = lang;
             dbs.Add(db);
         }

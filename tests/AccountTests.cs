@@ -102,28 +102,58 @@ public class AccountTests
         }
     }
 
-    // Choosing Persian in the settings localizes the texts shown after it, shaped by Fa; English brings them back.
+    // Settings' language toggles: Persian localizes every text, the panels' own labels too, shaped by Fa;
+    // a new start shows Persian's toggle on and English brings the texts back. Chinese shows the English texts.
     [Fact]
     public void LanguageChangeInSettingsLocalizesTexts()
     {
-        using var s = Player();
-        s.Click("achievementsButton");
-        string english = Session.TextOf("name");
-        Assert.False(Persian(english));
+        string prefs, english;
+        using (var s = Player())
+        {
+            prefs = s.Prefs;
+            s.Click("achievementsButton");
+            english = Session.TextOf("name");
+            Assert.False(Persian(english));
 
-        s.Click("settingsButton");
-        Session.Find("languageDropdown").GetComponent<Dropdown>().value = 4;
-        Assert.Equal("persian", LocalDB.GameLanguage);
-        s.Click("achievementsButton");
-        s.Frames(2);
-        Assert.True(Persian(Session.TextOf("name")));
-        Assert.Equal("persian_font", Session.Find("name").GetComponent<Text>().font.name);
+            s.Click("settingsButton");
+            Assert.True(Session.Find("languageToggle0").GetComponent<Toggle>().isOn);
+            s.Toggle("languageToggle4", true);
+            Assert.Equal("persian", LocalDB.GameLanguage);
+            Assert.False(Session.Find("languageToggle0").GetComponent<Toggle>().isOn);
+            s.Click("achievementsButton");
+            s.Frames(2);
+            Assert.True(Persian(Session.TextOf("name")));
+            Assert.Equal("persian_font", Session.Find("name").GetComponent<Text>().font.name);
+        }
+        using (var s = Player(prefs))
+        {
+            s.Click("settingsButton");
+            Assert.True(Session.Find("languageToggle4").GetComponent<Toggle>().isOn);
+            Assert.False(Session.Find("languageToggle0").GetComponent<Toggle>().isOn);
+            PanelNavigator.Instansce.ShowThisPanel(EnumCollection.PanelType.levelUp);
+            s.Frames(2);
+            Assert.True(Persian(Session.TextOf("levelUpText")));
 
-        s.Click("settingsButton");
-        Session.Find("languageDropdown").GetComponent<Dropdown>().value = 0;
-        s.Click("achievementsButton");
-        s.Frames(2);
-        Assert.Equal(english, Session.TextOf("name"));
+            s.Click("settingsButton");
+            s.Toggle("languageToggle0", true);
+            Assert.Equal("english", LocalDB.GameLanguage);
+            PanelNavigator.Instansce.ShowThisPanel(EnumCollection.PanelType.levelUp);
+            s.Frames(2);
+            Assert.Equal(Localization.Instance.ReturnDescription(EnumCollection.GameText.level_up), Session.TextOf("levelUpText").Replace("\n", " "));
+            s.Click("achievementsButton");
+            s.Frames(2);
+            Assert.Equal(english, Session.TextOf("name"));
+
+            s.Click("settingsButton");
+            s.Toggle("languageToggle1", true);
+            Assert.Equal("chinese", LocalDB.GameLanguage);
+            s.Click("carShopButton");
+            s.Frames(2);
+            Assert.True(Session.Active("carRow1"));
+            s.Click("achievementsButton");
+            s.Frames(2);
+            Assert.Equal(english, Session.TextOf("name"));
+        }
     }
 
     // Back (Escape) closes an open panel first, is ignored while loading, then shows the exit panel,

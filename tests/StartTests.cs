@@ -39,6 +39,10 @@ public class StartTests
             Assert.Equal(guest, LocalDB.Username);
             Assert.Equal("Register", Session.TextOf("title"));
 
+            Session.Find("languageDropdown").GetComponent<Dropdown>().value = 1;  // chinese: the English texts
+            s.Frames(2);
+            Assert.Equal("chinese", LocalDB.GameLanguage);
+            Assert.Equal("Register", Session.TextOf("title"));
             Session.Find("languageDropdown").GetComponent<Dropdown>().value = 4;
             s.Frames(2);
             Assert.Equal("persian", LocalDB.GameLanguage);
