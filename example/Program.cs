@@ -72,7 +72,11 @@ static class Program
     {
         switch (w[0])
         {
-            case "click": Find(w[1]).GetComponent<Button>().onClick.Invoke(); break;
+            case "click":
+                var button = Find(w[1]).GetComponent<Button>();
+                if (button.interactable) button.onClick.Invoke();
+                else Console.WriteLine(w[1] + " is off");
+                break;
             case "type":
                 var field = Find(w[1]).GetComponent<InputField>();
                 string text = string.Join(" ", w.GetRange(2, w.Count - 2));
@@ -132,6 +136,8 @@ static class Program
         if (input != null) s.Append(" input:\"" + Flat(input.text) + "\"");
         var image = go.GetComponent<Image>();
         if (image != null && image.sprite != null) s.Append(" sprite:" + image.sprite.name);
+        Color32 c = image != null ? image.color : Color.white;
+        if (c.r + c.g + c.b + c.a < 4 * 255) s.Append($" color:{c.r:x2}{c.g:x2}{c.b:x2}{c.a:x2}");
         var sr = go.GetComponent<SpriteRenderer>();
         if (sr != null && sr.sprite != null) s.Append(" sprite:" + sr.sprite.name);
         var toggle = go.GetComponent<Toggle>();
