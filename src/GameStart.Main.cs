@@ -394,8 +394,8 @@ public static partial class GameStart
         guide.CarshopButton = shopButton;
     }
 
-    // The helps of levels 1..HelpLevels: each a three-step panel with next, previous, close and a coin
-    // reward; the HelpPanel lists their buttons (usable once the level's help has come).
+    // The helps of levels 1..HelpLevels: each a three-step animated panel with next, previous, close and
+    // a coin reward; the HelpPanel lists their buttons (usable once the level's help has come).
     static void Helps()
     {
         var system = Add<NewHelpSystem>("HelpSystem", canvas);
@@ -411,11 +411,16 @@ public static partial class GameStart
             help.autoActiveDelay = 1;
             help.stepsIcons = new Image[3];
             help.stepsTexts = new GameObject[3];
+            help.stepName = new string[3];
             for (int i = 0; i < 3; i++)
             {
                 help.stepsIcons[i] = Img(h, "stepIcon" + i);
-                help.stepsTexts[i] = Go("step" + i, h, i == 0);
+                help.stepsTexts[i] = Go(help.stepName[i] = "step" + i, h, i == 0);
             }
+            // an animated help: playing a step's state shows that step's part and hides the others
+            help.isAnimatedHelp = true;
+            help.animator = help.gameObject.AddComponent<Animator>();
+            help.animator.onPlay = state => { foreach (var step in help.stepsTexts) step.SetActive(step.name == state); };
             help.nextButton = Btn(h, "helpNextButton", help.nextStep).gameObject;
             help.previusButton = Btn(h, "helpPreviousButton", help.previusStep, false).gameObject;
             Btn(h, "helpCloseButton", () => { help.closeHelp(); help.holder.SetActive(false); });

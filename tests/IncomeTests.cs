@@ -143,9 +143,12 @@ public class IncomeTests
         Assert.True(Session.Active("step0"));
         s.Click("helpNextButton");
         Assert.True(Session.Active("step1") && !Session.Active("step0"));
-        s.Click("helpPreviousButton");
         s.Click("helpNextButton");
-        Assert.True(Session.Active("step1"));
+        s.Click("helpPreviousButton");
+        Assert.True(Session.Active("step1") && !Session.Active("step2"));
+        s.Click("helpPreviousButton");
+        Assert.True(Session.Active("step0") && !Session.Active("step1"));
+        s.Click("helpNextButton");
         s.Click("helpNextButton");
         Assert.True(Session.Active("step2"));
         s.Until(() => Session.Active("helpRewardButton"));
@@ -160,6 +163,7 @@ public class IncomeTests
         Assert.False(Session.Find("help2Button").GetComponent<Button>().interactable);
         s.Click("help1Button");
         Assert.True(Session.Active("helpPanel"));
+        Assert.True(Session.Active("step0") && !Session.Active("step2"));
         c = Coins;
         Press("helpCloseButton");
         Assert.Equal(c, Coins);

@@ -251,7 +251,8 @@ namespace UnityEngine
     {
         public float speed = 1;
         public string playing;     // stand-in: the last state played
-        public void Play(string stateName) => playing = stateName;
+        public Action<string> onPlay;  // stand-in only: called with the state played, in place of the clip it would run
+        public void Play(string stateName) { playing = stateName; onPlay?.Invoke(stateName); }
     }
 
     public class AnimationClip : Object
