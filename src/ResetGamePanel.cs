@@ -41,7 +41,7 @@ public class ResetGamePanel : MonoBehaviour {
 			},
 			showLoading: true));
 			
-			// Time resumes only here, after both requests have answered.
+			// Time resumes once both requests have answered (or below, when the reset fails).
 			Time.timeScale = 1.0f;
 			if (setplayerGameInfoResult)
 			{
@@ -74,6 +74,7 @@ public class ResetGamePanel : MonoBehaviour {
 		} 
 		else 
 		{
+			Time.timeScale = 1.0f;
 			print ("failed reset game info");
 		}
 	}

@@ -286,6 +286,14 @@ public class OnlineTests
         var board = Session.Find("Board");
         s.Click("settingsButton");
         s.Click("resetGameMenuButton");
+        string url = LocalDB.UrlBody;
+        LocalDB.UrlBody = "http://127.0.0.1:1/api";  // down: the reset fails, the game goes on
+        s.Click("resetGameButton");
+        s.Until(() => Message() != null);
+        s.Frames(5);
+        Assert.Equal(1f, Time.timeScale, 3);
+        Assert.True(LocalDB.ReturnCurrentPlayerCoin_Double() >= 5000);
+        LocalDB.UrlBody = url;
         s.Click("resetGameButton");
         s.Until(() => board == null && Session.Active("Board"));
         Assert.Equal(1f, Time.timeScale, 3);
