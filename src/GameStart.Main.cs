@@ -34,12 +34,15 @@ public static partial class GameStart
         var game = Add<GameManager>("GameManager");
         var settings = Add<GameSettings>("GameSettings");
 
-        // The main panel. Its parts: header (coins, group badge), tap area, car shop button, bottom bar.
+        // The main panel. Its parts: header (coins, coins a second, group badge), tap area, car shop button, bottom bar.
         var main = Go("mainPanel", canvas);
         var header = Go("header", main.transform);
         var coinIcon = Img(header.transform, "coinIcon", "coin");
         coinIcon.transform.position = new Vector3(0, 4.3f, 0);
         var groupIcon = Img(header.transform, "groupIcon", "group_badge").gameObject;
+        var coins = header.AddComponent<HeaderController>();
+        coins.coinCount = Txt(header.transform, "coinCount");
+        coins.coinPerSecond = Txt(header.transform, "coinPerSecond");
         var tapArea = Go("tapArea", main.transform);
         var tap = Btn(tapArea.transform, "tapButton", () => game.Tap(true));
         var updater = tap.gameObject.AddComponent<tapButtonUpdater>();

@@ -61,15 +61,21 @@ public class IncomeTests
     {
         using var s = Player(info => { Put(info, 0, 0); Put(info, 1, 2); Put(info, 2, 0, "normal_0"); });
         Assert.Equal(1 + 5, Tick(s)); // the closed box earns nothing
+        Assert.Equal(Coins.ToString(), Session.TextOf("coinCount")); // the header shows coins and rate
+        Assert.Equal("6", Session.TextOf("coinPerSecond"));
         s.Click("fakeShopButton");
         s.Click("fakeVideoButton");
         s.Click("closeButton");
         Assert.Equal(12, Tick(s));
+        Assert.Equal("12", Session.TextOf("coinPerSecond"));
+        Assert.Equal(Coins.ToString(), Session.TextOf("coinCount"));
         s.Until(() => UnityEngine.Object.FindObjectsOfType<TextMesh>().Any(m => m.text == "+10")); // the car's coin sign
 
         // Three hours on, the two hours of double time have run out.
         LocalDB.playergameInfoJson["doubleCoinProductionActiveTime"] = DateTime.UtcNow.AddHours(-3).ToString();
         Assert.Equal(6, Tick(s));
+        s.Tap("tile2"); // the opened box's car earns too
+        Assert.Equal("7", Session.TextOf("coinPerSecond"));
     }
 
     [Fact]
