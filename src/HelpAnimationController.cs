@@ -216,7 +216,7 @@ public class HelpAnimationController : ParentMono
             nextButton.SetActive(true);
         }
 
-        if (isAnimatedHelp)
+        if (isAnimatedHelp && currentStep >= 0)
         {
             animator.Play(stepName[currentStep]);
         }

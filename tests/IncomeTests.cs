@@ -154,6 +154,10 @@ public class IncomeTests
         Assert.True(Session.Active("step1") && !Session.Active("step2"));
         s.Click("helpPreviousButton");
         Assert.True(Session.Active("step0") && !Session.Active("step1"));
+        s.Click("helpPreviousButton"); // on step 0: plays nothing, step0 stays, the button hides
+        Assert.True(Session.Active("step0") && !Session.Active("step1") && !Session.Active("helpPreviousButton"));
+        s.Click("helpNextButton"); // back up to step 0
+        Assert.True(Session.Active("step0"));
         s.Click("helpNextButton");
         s.Click("helpNextButton");
         Assert.True(Session.Active("step2"));
