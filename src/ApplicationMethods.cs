@@ -194,7 +194,7 @@ public class ApplicationMethods : ParentMono {
                 {
                     string Title = Localization.Instance.ReturnDescription(EnumCollection.GameText.get_1000_second_gitf);
                     string rewardCoin = DoubleToSimple(LocalDB.ReturnCoinPerSecound_Double() * 1000);
-                    Title.Replace("***", rewardCoin);
+                    Title = Title.Replace("***", rewardCoin);
                     nextLocalNotificationSetTime = Time.time + 5;
 
                 }

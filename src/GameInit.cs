@@ -60,7 +60,7 @@ public class GameInit : ParentMono
         SetDefaultGameConfig();
         SetDefaultPlayerGameInfo();
 
-        LocalDB.BuildName = LocalDB.BuildName;
+        LocalDB.BuildName = buildName;
         LocalDB.NewAppVersioURL = "";
         LocalDB.Username = "";
         LocalDB.Email = "";

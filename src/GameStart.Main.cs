@@ -373,8 +373,9 @@ public static partial class GameStart
         fx.starTrialSpeed = 3;
     }
 
-    // The first-run tutorial: guide0..guide8 (guide0's button goes on to step 1), the hand hint, and the
-    // "mainPanel" clip whose time shows the main panel's parts: tap area from 4, header from 5, bar at 7.
+    // The first-run tutorial: guide0..guide6 (steps 0-4 show their own, steps 6 and 7 guide5 and guide6; guide0's
+    // button goes on to step 1), the hand hint, and the "mainPanel" clip whose time shows the main panel's parts:
+    // tap area from 4, header from 5, bar at 7.
     static void Guides(Transform main, GameObject[] parts, GrideManager grid, GameObject shopButton)
     {
         var anim = Clip(main.gameObject, "mainPanel", time =>
@@ -385,8 +386,8 @@ public static partial class GameStart
         });
         var guide = Add<GuidClass>("Guide", canvas);
         guide.mainPanelAnimation = anim;
-        guide.AllGuids = new GameObject[9];
-        for (int i = 0; i < 9; i++) guide.AllGuids[i] = Go("guide" + i, guide.transform, false);
+        guide.AllGuids = new GameObject[7];
+        for (int i = 0; i < 7; i++) guide.AllGuids[i] = Go("guide" + i, guide.transform, false);
         Btn(guide.AllGuids[0].transform, "guideNextButton", () => guide.OnGuidAction((int)GuidIndex.openBoxGuidMessage));
         guide.handTapGuid = Go("hand");
         guide.handTapGuid.transform.position = new Vector3(0.5f, -4.4f, -1);

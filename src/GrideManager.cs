@@ -452,7 +452,7 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
     {
         if (!allowDrage) return;
 
-        if (LocalDB.ReturnGuidIndex() > 3 && GuidClass.Instance.IsAnyGuidPanelActive())
+        if (LocalDB.ReturnGuidIndex() > 3 && GuidClass.Instance != null && GuidClass.Instance.IsAnyGuidPanelActive())
         {
             MouseButtonUp();
             return;

@@ -81,8 +81,8 @@ public class GuidClass : MonoBehaviour
 
     public void OnGuidAction(int guidIndex)
     {
-        // An index not less than AllGuids.Length returns before anything is saved or changed.
-        if (AllGuids.Length <= guidIndex) { return; }
+        // An index past the last step returns before anything is saved or changed.
+        if ((int)EnumCollection.GuidIndex.BuyElemanSpecials < guidIndex) { return; }
 
         PanelNavigator.Instansce.DeactiveAllPanels();
 

@@ -130,7 +130,7 @@ public class HelpAnimationController : ParentMono
         }
 
         currentStep++;
-        if (currentStep > steps & nextButton != null)
+        if (currentStep >= steps & nextButton != null)
         {
             nextButton.SetActive(false);
         }
@@ -206,7 +206,7 @@ public class HelpAnimationController : ParentMono
         }
 
         currentStep--;
-        if (currentStep < 0 & previusButton != null)
+        if (currentStep <= 0 & previusButton != null)
         {
             previusButton.SetActive(false);
         }
@@ -216,7 +216,7 @@ public class HelpAnimationController : ParentMono
             nextButton.SetActive(true);
         }
 
-        if (isAnimatedHelp && currentStep >= 0)
+        if (isAnimatedHelp)
         {
             animator.Play(stepName[currentStep]);
         }

@@ -306,12 +306,12 @@ public class LocalDB : ParentMono
 
 		get
 		{
-			return "17";
+			return string.IsNullOrEmpty( GetPrefabsValue( "BuildName" ) ) ? "17" : GetPrefabsValue( "BuildName" ) ;
 		}
 
 		set
 		{
-				
+			SetPlayerPrefabs("BuildName", value) ;
 		}
 
 	}
@@ -1204,8 +1204,8 @@ public class LocalDB : ParentMono
 
 	public static void AddToDoubleProductionTime( double increaseTime )
 	{
+		playergameInfoJson [ "doubleCoinProductionRemainTime" ].AsDouble = DoubleProductionRemainTime() + increaseTime ;
 		playergameInfoJson [ "doubleCoinProductionActiveTime" ].Value = DateTime.UtcNow.ToString() ;
-		playergameInfoJson [ "doubleCoinProductionRemainTime" ].AsDouble += increaseTime ;
 		Debug.Log("player have double coins from : " + DateTime.UtcNow.ToString() + " to  : " + playergameInfoJson [ "doubleCoinProductionActiveTime" ].Value ) ; 
 		if( playergameInfoJson [ "doubleCoinProductionRemainTime" ].AsDouble > maximumDoubleCoinProductionTime )
 		{

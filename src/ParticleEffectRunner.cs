@@ -28,7 +28,7 @@ public class ParticleEffectRunner : MonoBehaviour
                 Instantiate(explosion, pos, Quaternion.identity);
                 break;
             case EnumCollection.ParticleType.boxBrocke:
-                Instantiate(explosion, pos, Quaternion.identity);
+                Instantiate(BoxBroke, pos, Quaternion.identity);
                 break;
             case EnumCollection.ParticleType.carMerge:
                 Instantiate(Merge, pos, Quaternion.identity);

@@ -98,6 +98,10 @@ public class IncomeTests
         Assert.Equal("1", Child("fakeBoxBuyButton", "count").GetComponent<Text>().text);
         Assert.Equal("box_normal_1", Child("tapButton", "icon").GetComponent<Image>().sprite.name);
 
+        s.Click("fakeVideoButton");
+        LocalDB.playergameInfoJson["doubleCoinProductionActiveTime"] = DateTime.UtcNow.AddHours(-1).ToString();
+        s.Click("fakeVideoButton"); // the hour used up is not given again
+        Assert.InRange(LocalDB.DoubleProductionRemainTime(), 10790, 10800);
         for (int i = 0; i < 6; i++) s.Click("fakeVideoButton");
         Assert.InRange(LocalDB.DoubleProductionRemainTime(), 35990, 36000); // at most ten hours
     }
@@ -152,15 +156,11 @@ public class IncomeTests
         s.Click("helpNextButton");
         s.Click("helpPreviousButton");
         Assert.True(Session.Active("step1") && !Session.Active("step2"));
-        s.Click("helpPreviousButton");
-        Assert.True(Session.Active("step0") && !Session.Active("step1"));
-        s.Click("helpPreviousButton"); // on step 0: plays nothing, step0 stays, the button hides
+        s.Click("helpPreviousButton"); // back on step 0 the previous button hides
         Assert.True(Session.Active("step0") && !Session.Active("step1") && !Session.Active("helpPreviousButton"));
-        s.Click("helpNextButton"); // back up to step 0
-        Assert.True(Session.Active("step0"));
         s.Click("helpNextButton");
-        s.Click("helpNextButton");
-        Assert.True(Session.Active("step2"));
+        s.Click("helpNextButton"); // on the last step the next button hides
+        Assert.True(Session.Active("step2") && !Session.Active("helpNextButton"));
         s.Until(() => Session.Active("helpRewardButton"));
         double c = Coins;
         Press("helpRewardButton");
