@@ -80,14 +80,14 @@ public class InAppButton : ParentMono
             }
             else
             {
-                showedVal = DoubleToSimple(double.Parse(value));
+                showedVal = DoubleToSimple(double.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
             }
 
             // coinPack replaces the shown amount with coins per second times value, e.g. 20 per
             // second × 300 gives 6000 before DoubleToSimple.
             if (itemNodeInfo["type"].Value == "coinPack")
             {
-                double threShold = LocalDB.ReturnCoinPerSecound_Double() * double.Parse(value);
+                double threShold = LocalDB.ReturnCoinPerSecound_Double() * double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                 showedVal = DoubleToSimple(threShold);
             }
 

@@ -28,7 +28,8 @@ public class Local3DText : ParentMono{
         MeshRenderer myMesh = GetComponent<MeshRenderer>();
         myMesh.material = textMesh.font.material;
         SetText(textTyp3D);
-
+        if (ListenForUpdate)
+            Localization.OnLanguageChanged += OnLanguageChanged;
     }
 
     private void OnDisable()

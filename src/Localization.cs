@@ -92,7 +92,7 @@ public class Localization : MonoBehaviour
         {
             Debug.LogError(e.Message);
         }
-        return "null";
+        return string.Empty;
     }
 
     public string ElemanName(int elemanIndex) => selectedLanguageDB.AllElemansNames[elemanIndex];
@@ -141,7 +141,7 @@ public class Localization : MonoBehaviour
         {
             Debug.LogError(e.Message);
         }
-        return "null";
+        return string.Empty;
     }
 
     public string Return3DDescription(EnumCollection.Game3dText textEnum)
@@ -187,7 +187,7 @@ public class Localization : MonoBehaviour
         {
             Debug.LogError(e.Message);
         }
-        return "null";
+        return string.Empty;
     }
     public string ReturnInAppDescription(EnumCollection.inAppType type)
     {

@@ -17,8 +17,12 @@ public class MainPanelController : MonoBehaviour
             headerGroupIcon.SetActive(true);
             GameEventBroadCaster.OnUIChanged(EnumCollection.UIElement.groupUpdate);
         }
-        GameEventBroadCaster.OnUIChanged += UIChanged;
         UIChanged(EnumCollection.UIElement.none);
+    }
+
+    private void OnEnable()
+    {
+        GameEventBroadCaster.OnUIChanged += UIChanged;
     }
 
     private void UIChanged(EnumCollection.UIElement ui)

@@ -130,7 +130,7 @@ public class PanelNavigator : MonoBehaviour
     {
         foreach (PanelID item in allPanels)
         {
-            if (item.MyPanelType == EnumCollection.PanelType.levelUp)
+            if (item != null && item.MyPanelType == EnumCollection.PanelType.levelUp)
             {
                 NewHelpSystem.instance.levelUpButtonClicked();
             }

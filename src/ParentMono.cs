@@ -164,7 +164,7 @@ public class ParentMono : MonoBehaviour
         {
             return text;
         }
-        else if (allWords.Count < maximumWordInLine)
+        else if (allWords.Count <= maximumWordInLine)
         {
             return text;
         }
@@ -175,7 +175,7 @@ public class ParentMono : MonoBehaviour
             string finalString = string.Empty;
             for (int i = 0; i < allWords.Count; i++)
             {
-                if (counter < maximumWordInLine)
+                if (counter < maximumWordInLine - 1)
                 {
                     oneLineString += allWords[i] + " ";
                     counter++;

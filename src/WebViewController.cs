@@ -222,7 +222,7 @@ public class WebViewController : ParentMono {
         StopAllCoroutines();
         if (webView != null) {
             webView.SetBackButtonEnabled(true);
-            Destroy(webView);
+            Destroy(webView.gameObject);
             webView = null;
         }
         ShowThisOnFooter("none");

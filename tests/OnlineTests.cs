@@ -79,7 +79,8 @@ public class OnlineTests
         Assert.Equal("1", rows.GetChild(0).GetComponent<TopScoreMember>().orderNumber.text);
     }
 
-    static string Message() => Session.Active("massagePanel") ? Session.TextOf("massage(Clone)").Trim() : null;
+    // The message's text, its lines (a few words each) joined.
+    static string Message() => Session.Active("massagePanel") ? Session.TextOf("massage(Clone)").Replace('\n', ' ').Trim() : null;
 
     static string Describe(EnumCollection.GameText t) => Localization.Instance.ReturnDescription(t);
 
