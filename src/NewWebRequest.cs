@@ -130,7 +130,7 @@ public class NewWebRequest
                 }
 
             }
-            UnityWebRequest www = UnityWebRequest.Get(URL);
+            UnityWebRequest www = UnityWebRequest.Get(URL + "?" + dataSection);
             www.timeout = 30;
 
             yield return www.SendWebRequest();
@@ -372,6 +372,7 @@ public class NewWebRequest
         {
             AfterTestIsOK = false;
         }
+        www.Dispose();
 
 
     }

@@ -12,12 +12,14 @@ public class OnlineImage : MonoBehaviour {
 
     IEnumerator downloadAndShow(string url)
     {
-        loading.SetActive(true);
         if (string.IsNullOrEmpty(url))
             yield break;
+        loading.SetActive(true);
         WWW www = new WWW(url);
         yield return www;
-        image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        if (string.IsNullOrEmpty(www.error))
+            image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        www.Dispose();
         loading.SetActive(false);
     }
 }

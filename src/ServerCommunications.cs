@@ -213,7 +213,7 @@ public class ServerCommunications : ParentMono {
         string CheckVersionResult = string.Empty;
         yield return StartCoroutine(OveralCorountine(Field, value => CheckVersionResult = value, requestMethode.post, url, showLoading));
         if (CheckVersionResult == "ok") {
-            Result.Invoke(true);
+            Result.Invoke(false);
             yield break;
         }
         try {
@@ -411,6 +411,7 @@ public class ServerCommunications : ParentMono {
         if (!string.IsNullOrEmpty(JoinGroupResult)) {
             try {
                 var RecivedMassage = JSON.Parse(JoinGroupResult);
+                Result.Invoke(RecivedMassage.ToString());
             } catch (Exception e) {
                 Debug.Log(e.Message);
                 Result.Invoke(string.Empty);
@@ -723,7 +724,7 @@ public class ServerCommunications : ParentMono {
                 Result.Invoke(false);
             }
         } else {
-            Result.Invoke(true);
+            Result.Invoke(false);
         }
     }
     public IEnumerator SendHelpRequest(Action<string> Result , string elemaID , string groupId,bool loading = true) {
@@ -746,6 +747,7 @@ public class ServerCommunications : ParentMono {
             try {
                 var RecivedMassage = JSON.Parse(GetHelpResult);
                 print(RecivedMassage.ToString());
+                Result.Invoke(RecivedMassage.ToString());
             } catch (Exception e) {
                 Debug.Log(e.Message);
                 Result.Invoke(string.Empty);
@@ -773,6 +775,7 @@ public class ServerCommunications : ParentMono {
             try {
                 var RecivedMassage = JSON.Parse(AcceptHelpResult);
                 print(RecivedMassage.ToString());
+                Result.Invoke(RecivedMassage.ToString());
             } catch (Exception e) {
                 Debug.Log(e.Message);
                 Result.Invoke(string.Empty);
@@ -860,7 +863,15 @@ public class ServerCommunications : ParentMono {
                 
             Debug.Log("Ads    ---- >>>> backend respond : " + Respond);
 
-            var data = JSON.Parse(Respond);
+            JSONNode data;
+            try {
+                data = JSON.Parse(Respond);
+            } catch (Exception e) {
+                // A body that is not JSON (an error page) is answered as an error.
+                Debug.Log(e.Message);
+                data = new JSONObject();
+                data["result"] = "error";
+            }
 
                 if (data["result"].Value == "error") {
                     var customError = false;

@@ -57,6 +57,17 @@ public class AccountTests
         Assert.Equal("Renamed", LocalDB.Username);
         Assert.Equal("Renamed", (string)OnServer(token)["profile"]["nickname"]);
 
+        // A server that can't be reached saves nothing.
+        string url = LocalDB.UrlBody;
+        LocalDB.UrlBody = "http://127.0.0.1:1/api";
+        s.Type("profileNameField", "Offline");
+        s.Click("saveProfileButton");
+        s.Until(() => Session.Active("massagePanel"));
+        s.Frames(5);
+        Assert.Equal("Renamed", LocalDB.Username);
+        s.Click("massageCloseButton");
+        LocalDB.UrlBody = url;
+
         // Logging out uploads the game and goes back to a fresh sign-up screen.
         LocalDB.AddToPlayerTotalCoin(777);
         s.Click("logoutButton");

@@ -358,7 +358,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void AServerThatIsDownShowsTheConnectionMessage()
+    public void AServerThatIsDownOrAnswersAPageShowsItsMessage()
     {
         var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         probe.Start();
@@ -384,6 +384,33 @@ public class OnlineTests
             s.Until(() => Message() != null);
             s.Until(() => !Session.Active("GroupsPanel"));
             Assert.Equal(connection, Message());
+        }
+        // A server answering a page that isn't JSON: Oops, and the loading hides.
+        var page = new System.Net.HttpListener();
+        page.Prefixes.Add(down.Replace("/api", "/"));
+        page.Start();
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            while (page.IsListening)
+                try
+                {
+                    var context = page.GetContext();
+                    context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("<html>Bad gateway</html>"));
+                    context.Response.Close();
+                }
+                catch (Exception) { }
+        });
+        try
+        {
+            using var s = Ready(Unique("Paged"));
+            LocalDB.UrlBody = down;
+            s.Click("groupsButton");
+            s.Until(() => Message() != null && !Session.Active("loading"));
+            Assert.Equal(Describe(EnumCollection.GameText.Oops), Message());
+        }
+        finally
+        {
+            page.Stop();
         }
     }
 }

@@ -3,7 +3,7 @@
  * ServerCommunications sends, shaped as its callers read the answers. Requests are form posts to
  * {Url}/{supplement}/{deviceId}; answers are {"result":"ok","content":...} or
  * {"result":"error","message":...,"content":...}; a request that only confirms answers an empty
- * content. Players, groups and help requests live in memory; the manager messages, the ads, the
+ * content (joining a group answers the group, asking for or accepting help the request's id). Players, groups and help requests live in memory; the manager messages, the ads, the
  * in-app shop list (and, if present, a game config) are read from json files in the data folder at
  * each request, so a run can change them. Ads are served as small HTML pages under /ads/{id}.
  */
@@ -243,7 +243,7 @@ namespace GameServer
                         if (myGroup != null)
                             return Error("You are already in a group.");
                         group.Members.Add(me);
-                        return Ok();
+                        return Ok(new JsonObject { ["id"] = group.Id, ["name"] = group.Name, ["icon_id"] = group.IconId });
                     }
                 case "leaveGroup":
                     if (myGroup == null || myGroup.Id != Int(f["id"]))
@@ -337,7 +337,7 @@ namespace GameServer
                     if (myGroup.Requests.Any(r => r.Player == me))
                         return Error("You have already asked for help.");
                     myGroup.Requests.Add(new HelpRequest { Id = nextId++, Player = me, ElementId = Int(f["element_id"]) });
-                    return Ok();
+                    return Ok(new JsonObject { ["id"] = myGroup.Requests[^1].Id });
                 case "acceptHelp":
                     {
                         var request = myGroup?.Requests.FirstOrDefault(r => r.Id == Int(f["id"]));
@@ -345,7 +345,7 @@ namespace GameServer
                             return Error("Request not found.");
                         request.Status = "Accepted";
                         request.AcceptedBy = me;
-                        return Ok();
+                        return Ok(new JsonObject { ["id"] = request.Id });
                     }
                 case "removeHelp":
                     {
