@@ -3,9 +3,10 @@
  * ServerCommunications sends, shaped as its callers read the answers. Requests are form posts to
  * {Url}/{supplement}/{deviceId}; answers are {"result":"ok","content":...} or
  * {"result":"error","message":...,"content":...}; a request that only confirms answers an empty
- * content (joining a group answers the group, asking for or accepting help the request's id). Players, groups and help requests live in memory; the manager messages, the ads, the
- * in-app shop list (and, if present, a game config) are read from json files in the data folder at
- * each request, so a run can change them. Ads are served as small HTML pages under /ads/{id}.
+ * content (joining a group answers the group, asking for or accepting help the request's id).
+ * Players, groups and help requests live in memory; the manager messages, the ads, the in-app shop
+ * list (and, if present, a game config) are read from json files in the data folder at each request,
+ * so a run can change them. Ads are served as small HTML pages under /ads/{id}.
  */
 using System;
 using System.Collections.Generic;
@@ -243,7 +244,7 @@ namespace GameServer
                         if (myGroup != null)
                             return Error("You are already in a group.");
                         group.Members.Add(me);
-                        return Ok(new JsonObject { ["id"] = group.Id, ["name"] = group.Name, ["icon_id"] = group.IconId });
+                        return Ok(GroupRow(group));
                     }
                 case "leaveGroup":
                     if (myGroup == null || myGroup.Id != Int(f["id"]))
