@@ -190,7 +190,7 @@ public class ApplicationMethods : ParentMono {
                 // A title is prepared only when the grid has free tiles, the guide index is at
                 // least 8, neither an ad nor a share caused the trip, and the 5 second throttle
                 // has passed.
-                if (delayTime > 0 && LocalDB.ReturnGuidIndex() >= 8 && !Advertisments.Instance.AppGoesToBGByAds && !Shair.Instance.AppGoedToBGByShaire && nextLocalNotificationSetTime < Time.time)
+                if (delayTime > 0 && LocalDB.ReturnGuidIndex() >= (int)EnumCollection.GuidIndex.BuyElemanSpecials && !Advertisments.Instance.AppGoesToBGByAds && !Shair.Instance.AppGoedToBGByShaire && nextLocalNotificationSetTime < Time.time)
                 {
                     string Title = Localization.Instance.ReturnDescription(EnumCollection.GameText.get_1000_second_gitf);
                     string rewardCoin = DoubleToSimple(LocalDB.ReturnCoinPerSecound_Double() * 1000);
@@ -236,7 +236,7 @@ public class ApplicationMethods : ParentMono {
 
         // The flag is already cleared here, so a return before guide index 8 gives up that
         // absence.
-        if (LocalDB.ReturnGuidIndex() < 8)
+        if (LocalDB.ReturnGuidIndex() < (int)EnumCollection.GuidIndex.BuyElemanSpecials)
             return;
 
 

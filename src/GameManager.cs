@@ -24,7 +24,7 @@ public class GameManager : ParentMono
       
         if(Time.time > counter + 1)
         {
-            if (LocalDB.ReturnGuidIndex() >= 5) Tap(false);
+            if (LocalDB.ReturnGuidIndex() >= (int)EnumCollection.GuidIndex.TapCountGuidFinish) Tap(false);
 
             counter = Time.time;
         }

@@ -184,7 +184,7 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
         if (Input.GetMouseButtonDown(0) && !allowDrage)
         {
             if (GuidClass.Instance != null)
-                if (LocalDB.ReturnGuidIndex() > 3)
+                if (LocalDB.ReturnGuidIndex() > (int)EnumCollection.GuidIndex.MergeGuid)
                     if (GuidClass.Instance.IsAnyGuidPanelActive())
                     return;
 
@@ -452,7 +452,7 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
     {
         if (!allowDrage) return;
 
-        if (LocalDB.ReturnGuidIndex() > 3 && GuidClass.Instance != null && GuidClass.Instance.IsAnyGuidPanelActive())
+        if (LocalDB.ReturnGuidIndex() > (int)EnumCollection.GuidIndex.MergeGuid && GuidClass.Instance != null && GuidClass.Instance.IsAnyGuidPanelActive())
         {
             MouseButtonUp();
             return;

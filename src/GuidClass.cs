@@ -40,7 +40,7 @@ public class GuidClass : MonoBehaviour
     void Start()
     {
 
-        if (LocalDB.ReturnGuidIndex() >= 6)
+        if (LocalDB.ReturnGuidIndex() >= (int)EnumCollection.GuidIndex.shopGuidFinish)
         {
             CarshopButton.SetActive(true);
         }
@@ -48,7 +48,7 @@ public class GuidClass : MonoBehaviour
         // For a finished tutorial, time is restored, guide panels are hidden and the animation is
         // jumped to 7. The return comes before the subscription, so GuidAction no longer reaches
         // this object.
-        if (LocalDB.ReturnGuidIndex() >=8)
+        if (LocalDB.ReturnGuidIndex() >= (int)EnumCollection.GuidIndex.BuyElemanSpecials)
         {
             CarshopButton.SetActive(true);
             Time.timeScale = 1;
@@ -98,53 +98,53 @@ public class GuidClass : MonoBehaviour
         // restores scale 1 and only shows the car shop button.
         switch (guidIndex)
         {
-            case 0:
+            case (int)EnumCollection.GuidIndex.bgCoinSituation:
                 Time.timeScale = 1;
                 AllGuids[0].SetActive(true);
                 mainPanelAnimation["mainPanel"].time = 0;
                 break;
-            case 1:
+            case (int)EnumCollection.GuidIndex.openBoxGuidMessage:
                 Time.timeScale = 1;
                 mainPanelAnimation["mainPanel"].time = 0;
                 AllGuids[1].SetActive(true);
                 BoxSpawner.Instance.Spawn_normal_Box(firstTile,true);
                 
                 break;
-            case 2:
+            case (int)EnumCollection.GuidIndex.openBoxGuid:
                 Time.timeScale = 1;
                 mainPanelAnimation["mainPanel"].time = 0;
                 AllGuids[2].SetActive(true);
                 BoxSpawner.Instance.Spawn_normal_Box(secoundTile,true);
                 break;
-            case 3:
+            case (int)EnumCollection.GuidIndex.MergeGuid:
                 Time.timeScale = 1;
                 mainPanelAnimation["mainPanel"].time = 0;
                 AllGuids[3].SetActive(true);
                 break;
-            case 4:
+            case (int)EnumCollection.GuidIndex.TapCountGuid:
                 Time.timeScale = 1;
                 AllGuids[4].SetActive(true);
                 mainPanelAnimation["mainPanel"].time = 4;
                 break;
-            case 5:
+            case (int)EnumCollection.GuidIndex.shopGuid:
                 DeactiveAll();
                 Time.timeScale = 1;
                 mainPanelAnimation["mainPanel"].time = 5;
                 break;
-            case 6:
+            case (int)EnumCollection.GuidIndex.shopGuidFinish:
                 CarshopButton.SetActive(true);
                 Time.timeScale = 0;
                 mainPanelAnimation["mainPanel"].time = 5;
                 AllGuids[5].SetActive(true);
                 break;
-            case 7:
+            case (int)EnumCollection.GuidIndex.BuyEleman:
                 Time.timeScale = 0;
                 CarshopButton.SetActive(true);
                 PanelNavigator.Instansce.ShowPanelOverlay(EnumCollection.PanelType.CarShopPanel);
                 AllGuids[6].SetActive(true);
                 mainPanelAnimation["mainPanel"].time = 7;
                 break;
-            case 8:
+            case (int)EnumCollection.GuidIndex.BuyElemanSpecials:
                 CarshopButton.SetActive(true);
                 mainPanelAnimation["mainPanel"].time = 7;
                 Time.timeScale = 1;
