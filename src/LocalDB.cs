@@ -135,13 +135,11 @@ public class LocalDB : ParentMono
 
 		get
 		{
-			string os = "Android" ;
-			return os ;
+			return "Android" ;
 		}
 
 		set
 		{
-			string os = "Android" ;
 		}
 
 	}
@@ -327,7 +325,6 @@ public class LocalDB : ParentMono
 
 		set
 		{
-			string BuildVersionNumber = Application.version;
 		}
 
 	}
@@ -1223,8 +1220,8 @@ public class LocalDB : ParentMono
 		{
 			return ;
 		}		
-		double b = (int)((float)bgTime / (float)( 1 ) );
-		double d = (int)( ( (float)DoubleProductionRemainTime() ) / (float)( 1 ) );
+		double b = (int)(float)bgTime ;
+		double d = (int)(float)DoubleProductionRemainTime() ;
 		
 		print( "COIN SYSTEM : double time remain is : " + d.ToString() + " /// bg time is : " + b.ToString() );
 		
@@ -1540,7 +1537,7 @@ public class LocalDB : ParentMono
 				int currentValue = GetCurrentValue ( achivmetList[ i ]  ) ;
 
 				int target ;
-				target = target = ReturnAchivmentTargetInConfig( achivmetList[ i ] , lvl ) ;
+				target = ReturnAchivmentTargetInConfig( achivmetList[ i ] , lvl ) ;
 				
 				bool isClamed = LocalDB.RetuenAchivClamedState ( achivmetList[ i ]  , lvl) ;
 
