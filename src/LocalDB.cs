@@ -1220,18 +1220,18 @@ public class LocalDB : ParentMono
 		{
 			return ;
 		}		
-		double b = (int)(float)bgTime ;
-		double d = (int)(float)DoubleProductionRemainTime() ;
+		double bgSeconds = (int)(float)bgTime ;
+		double doubleSeconds = (int)(float)DoubleProductionRemainTime() ;
 		
-		print( "COIN SYSTEM : double time remain is : " + d.ToString() + " /// bg time is : " + b.ToString() );
+		print( "COIN SYSTEM : double time remain is : " + doubleSeconds.ToString() + " /// bg time is : " + bgSeconds.ToString() );
 		
-		if( b <= 1 )
+		if( bgSeconds <= 1 )
 		{
 			return ;
 		}
 		
-		double addedCoin = coinPerSecond * b ;
-		if( d > b )
+		double addedCoin = coinPerSecond * bgSeconds ;
+		if( doubleSeconds > bgSeconds )
 		{
 			addedCoin *= 2 ;
 		}
