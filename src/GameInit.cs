@@ -30,13 +30,13 @@ public class GameInit : ParentMono
         if (SceneManager.GetActiveScene().name != "entry")
             return;
 
-        var tmp = JSON.Parse(initConfig);
-        tmp = tmp["gameConfig"];
-        initConfig = tmp.ToString();
+        var configNode = JSON.Parse(initConfig);
+        configNode = configNode["gameConfig"];
+        initConfig = configNode.ToString();
       
-        var tmp2 = JSON.Parse(initPlayerGameInfo);
-        tmp2 = tmp2["playerGameInfo"];
-        initPlayerGameInfo = tmp2.ToString();
+        var playerInfoNode = JSON.Parse(initPlayerGameInfo);
+        playerInfoNode = playerInfoNode["playerGameInfo"];
+        initPlayerGameInfo = playerInfoNode.ToString();
 
         if (PlayerPrefs.GetInt("AppInitialized") == 0 ||
             PlayerPrefs.GetString("LastStoredAppVersion") != Application.version)
