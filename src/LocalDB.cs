@@ -718,35 +718,35 @@ public class LocalDB : ParentMono
 	public static JSONArray ReturnInAppList()
 	{
 		JSONArray array = new JSONArray() ;
-		JSONNode temp = JSON.Parse( InAppList);
+		JSONNode inAppJson = JSON.Parse( InAppList);
 		JSONObject item = new JSONObject  ();
-		for (int i = 0; i < temp.Count; i++ ) 
+		for (int i = 0; i < inAppJson.Count; i++ ) 
 		{
 
-			int level = RetuenInAppLevelForThisItem( temp[ i ]["type"].Value ) ;
+			int level = RetuenInAppLevelForThisItem( inAppJson[ i ]["type"].Value ) ;
 	
-			if( IsPlayerAllowedToBuyThisProduct( temp[ i ]["type"].Value , 
+			if( IsPlayerAllowedToBuyThisProduct( inAppJson[ i ]["type"].Value , 
 			level , 
-			temp[ i ]["list"][ level ]["value"].AsInt ) )
+			inAppJson[ i ]["list"][ level ]["value"].AsInt ) )
 			{
 				
-				if( temp[ i ]["allItemsCanPurchaseAlways"].AsInt == 0 )
+				if( inAppJson[ i ]["allItemsCanPurchaseAlways"].AsInt == 0 )
 				{					
 					item = new JSONObject();
-					if( level <= ReturnMaxLevelOfThisProduct( temp[ i ]["type"].Value ) )
+					if( level <= ReturnMaxLevelOfThisProduct( inAppJson[ i ]["type"].Value ) )
 					{
-						item["type"] = temp[ i ]["type"].Value ;
-						item["product"] = temp[ i ]["list"][ level ] ;
+						item["type"] = inAppJson[ i ]["type"].Value ;
+						item["product"] = inAppJson[ i ]["list"][ level ] ;
 						array.Add( item ) ;
 					}
 				}
 				else
 				{
-					for (int j = 0; j < temp[ i ]["list"].Count; j++ ) 
+					for (int j = 0; j < inAppJson[ i ]["list"].Count; j++ ) 
 					{
 						item = new JSONObject();
-						item["type"] = temp[ i ]["type"].Value ;
-						item["product"] = temp[ i ]["list"][ j ] ;
+						item["type"] = inAppJson[ i ]["type"].Value ;
+						item["product"] = inAppJson[ i ]["list"][ j ] ;
 						array.Add( item ) ;
 					}
 				}
@@ -812,16 +812,16 @@ public class LocalDB : ParentMono
 		int maxLevel = 0 ;
 		try
 		{
-			JSONNode temp = JSON.Parse( InAppList );
-			for (int i = 0; i < temp.Count; i++ ) 
+			JSONNode inAppJson = JSON.Parse( InAppList );
+			for (int i = 0; i < inAppJson.Count; i++ ) 
 			{
-				if( temp[ i ]["type"].Value == type )
+				if( inAppJson[ i ]["type"].Value == type )
 				{
-					for (int j = 0; j < temp[ i ]["list"].Count; j++ ) 
+					for (int j = 0; j < inAppJson[ i ]["list"].Count; j++ ) 
 					{
-						if( temp[i]["list"][ j ]["level"].AsInt > maxLevel )
+						if( inAppJson[i]["list"][ j ]["level"].AsInt > maxLevel )
 						{
-							maxLevel = temp[ i ][ "list" ][ j ]["level"].AsInt ;
+							maxLevel = inAppJson[ i ][ "list" ][ j ]["level"].AsInt ;
 						}
 					}
 				}
@@ -937,16 +937,16 @@ public class LocalDB : ParentMono
 	// access id item By Its ID
 	public static JSONObject ReturnItemIdFromListByItsID( string itemId )
 	{
-		JSONNode temp = JSON.Parse( InAppList);
+		JSONNode inAppJson = JSON.Parse( InAppList);
 		JSONObject item = new JSONObject  ();
-		for (int i = 0; i < temp.Count; i++ ) 
+		for (int i = 0; i < inAppJson.Count; i++ ) 
 		{
-			for (int j = 0; j < temp[ i ]["list"].Count; j++ ) 
+			for (int j = 0; j < inAppJson[ i ]["list"].Count; j++ ) 
 			{
-					if( temp[ i ]["list"][ j ]["itemId"].Value == itemId  )
+					if( inAppJson[ i ]["list"][ j ]["itemId"].Value == itemId  )
 					{
-						item.Add( "product" , temp[ i ]["list"][ j ] ) ;	
-						item.Add( "type" , temp[ i ]["type"].Value ) ;
+						item.Add( "product" , inAppJson[ i ]["list"][ j ] ) ;	
+						item.Add( "type" , inAppJson[ i ]["type"].Value ) ;
 						return item ;
 					}
 
