@@ -47,7 +47,7 @@ public class CarShopPanel : ParentMono
         int listCount = LocalDB.ReturnShopListLength();
         for (int i = 0; i < listCount; i++)
         {
-            GameObject g = Instantiate(carShopItem) as GameObject;
+            GameObject g = Instantiate(carShopItem);
             g.SetActive(true);
             Transform tr = g.transform;
 

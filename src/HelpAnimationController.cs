@@ -309,7 +309,6 @@ public class HelpAnimationController : ParentMono
         if (PlayerPrefs.HasKey("HelpStep" + id))
         {
             string value = PlayerPrefs.GetString("HelpStep" + id);
-            string nameValue = PlayerPrefs.GetString("HelpStep");
             if (value == "Watched" || value == "Active" || value == "WatchedRewarded")
             {
                 return true;
@@ -322,7 +321,7 @@ public class HelpAnimationController : ParentMono
         }
         else
         {
-            return false; ;
+            return false;
         }
     }
     
