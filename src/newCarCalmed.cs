@@ -42,7 +42,7 @@ public class newCarCalmed : MonoBehaviour
         {
             newCarAdded(newDiscoverID);
         }
-        else if (watchedDiscoverID == watchedDiscoverID)
+        else
         {
             newItemIcon.SetActive(false);
         }
