@@ -47,10 +47,10 @@ public class ParticleEffectRunner : MonoBehaviour
     {
         for (int i = 0; i < starTrialParent.childCount; i++)
         {
-            var temp = starTrialParent.GetChild(i);
-            if (!temp.gameObject.activeSelf)
+            var star = starTrialParent.GetChild(i);
+            if (!star.gameObject.activeSelf)
             {
-                temp.GetComponent<ReachTarget>().SetInfo(pos,StarTrialTarget.position,starTrialSpeed);
+                star.GetComponent<ReachTarget>().SetInfo(pos,StarTrialTarget.position,starTrialSpeed);
                 break;
             }
         }
