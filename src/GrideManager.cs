@@ -43,7 +43,7 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
         lastMergeTime = Time.time;
     }
 
-    List<TileClass> tempGride;
+    List<TileClass> shuffledGrid;
 
     void InitializeGride ()
     {
@@ -65,15 +65,15 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
 
         }
 
-        tempGride = new List<TileClass>();
-        tempGride.AddRange(grid);
+        shuffledGrid = new List<TileClass>();
+        shuffledGrid.AddRange(grid);
 
-        for (int t = 0; t < tempGride.Count; t++)
+        for (int t = 0; t < shuffledGrid.Count; t++)
         {
-            TileClass tmp = tempGride[t];
-            int r = Random.Range(t, tempGride.Count);
-            tempGride[t] = tempGride[r];
-            tempGride[r] = tmp;
+            TileClass tmp = shuffledGrid[t];
+            int r = Random.Range(t, shuffledGrid.Count);
+            shuffledGrid[t] = shuffledGrid[r];
+            shuffledGrid[r] = tmp;
         }
     }
 
@@ -111,18 +111,18 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
 
     public TileClass IsThereThisElemanOnTable(int eleman_id)
     {
-        TileClass tmp = null;
+        TileClass foundTile = null;
 
         for (int i = 0; i < grid.Count; i++)
         {
             if(grid[i].eleman != null )
                 if(grid[i].eleman.elementLevel == eleman_id)
                 {
-                    tmp = grid[i];
+                    foundTile = grid[i];
                 }
         }
 
-        return tmp;
+        return foundTile;
     }
 
     public bool IsThisElemanFree(int tileIndex)
@@ -149,14 +149,14 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
 
     public TileClass ReturnFreeTile()
     {
-        for (int i = 0; i < tempGride.Count; i++)
+        for (int i = 0; i < shuffledGrid.Count; i++)
         {
-            if (tempGride[i] != null)
-                if (tempGride[i].gameObject.activeSelf)
-                    if (tempGride[i].eleman == null)
-                        if (!tempGride[i].preserve)
+            if (shuffledGrid[i] != null)
+                if (shuffledGrid[i].gameObject.activeSelf)
+                    if (shuffledGrid[i].eleman == null)
+                        if (!shuffledGrid[i].preserve)
                         
-                        return tempGride[i];
+                        return shuffledGrid[i];
         }
 
         return null;
@@ -244,39 +244,39 @@ public class GrideManager : ParentMono, IDragHandler, IBeginDragHandler, IEndDra
 
             bool moveElemanToItsLocation = true;
             //! Select on EndDrag Or MouseUp
-            TileClass tmp = TrySelectByRayCast(new Vector2(selectedEleman.transform.position.x, selectedEleman.transform.position.y));
+            TileClass dropTile = TrySelectByRayCast(new Vector2(selectedEleman.transform.position.x, selectedEleman.transform.position.y));
 
-            if (tmp != null)
+            if (dropTile != null)
             {
-                if (selectedTileClass != tmp)
+                if (selectedTileClass != dropTile)
                 {
-                    if (tmp.eleman != null)
+                    if (dropTile.eleman != null)
                     {
 
-                        if (selectedEleman.GetLevel() == tmp.eleman.GetLevel() && selectedEleman.GetBoxType() == EnumCollection.boxType.openBox && tmp.eleman.GetBoxType() == EnumCollection.boxType.openBox)
+                        if (selectedEleman.GetLevel() == dropTile.eleman.GetLevel() && selectedEleman.GetBoxType() == EnumCollection.boxType.openBox && dropTile.eleman.GetBoxType() == EnumCollection.boxType.openBox)
                         {
                             if (selectedEleman.GetLevel() >= maxCarLevel)
                             {
                                 moveElemanToItsLocation = false;
-                                ReplaceTwoEleman(selectedTileClass, tmp);
+                                ReplaceTwoEleman(selectedTileClass, dropTile);
                             }
                             else
                             {
                                 moveElemanToItsLocation = false;
-                                DestroyOldElemansAndMakeNewOne(tmp);
+                                DestroyOldElemansAndMakeNewOne(dropTile);
                             }
                         }
                         else
                         {
                             moveElemanToItsLocation = false;
-                            ReplaceTwoEleman(selectedTileClass, tmp);
+                            ReplaceTwoEleman(selectedTileClass, dropTile);
                         }
 
                     }
                     else
                     {
                         moveElemanToItsLocation = false;
-                        DropOnFreeTile(selectedTileClass, tmp);
+                        DropOnFreeTile(selectedTileClass, dropTile);
                     }
                 }
 
