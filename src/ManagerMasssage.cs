@@ -22,7 +22,7 @@ public class ManagerMasssage : ParentMono
     void Start()
     {
 
-        if (LocalDB.ReturnGuidIndex() < 8) {
+        if (LocalDB.ReturnGuidIndex() < (int)EnumCollection.GuidIndex.BuyElemanSpecials) {
             return;
         }
         

@@ -121,6 +121,6 @@ public class fakeIAPShop : MonoBehaviour {
 	}
 
 	public void fakeVideoWatch(){
-		LocalDB.AddToDoubleProductionTime (7200);
+		LocalDB.AddToDoubleProductionTime (ParentMono.doubleCoinProductionValue);
 	}
 }
