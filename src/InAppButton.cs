@@ -87,8 +87,8 @@ public class InAppButton : ParentMono
             // second × 300 gives 6000 before DoubleToSimple.
             if (itemNodeInfo["type"].Value == "coinPack")
             {
-                double threShold = LocalDB.ReturnCoinPerSecound_Double() * double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-                showedVal = DoubleToSimple(threShold);
+                double coins = LocalDB.ReturnCoinPerSecound_Double() * double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                showedVal = DoubleToSimple(coins);
             }
 
             targetValue.JustSetText(" " + Localization.Instance.ReturnInAppValueExtention(inAppEnumType) + "  " + showedVal + " ");

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using System.Collections.Generic;
 
 public class ParentMono : MonoBehaviour
 {
