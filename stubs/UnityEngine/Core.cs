@@ -141,7 +141,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public float aspect => Screen.width / (float)Screen.height;
 

@@ -36,11 +36,8 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Engine.Clone(original, parent, true, position, rotation);
 
-        public static T FindObjectOfType<T>() where T : Object { var a = FindObjectsOfType<T>(); return a.Length > 0 ? a[0] : null; }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var r = new List<T>();
@@ -59,7 +56,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool keep, active = true;
         public int layer;
-        public string tag = "Untagged";
         public Transform transform { get; }
 
         public GameObject() : this("New Game Object") { }
@@ -100,22 +96,11 @@ namespace UnityEngine
             foreach (var c in components) if (c is T t && !c.destroyed) return t;
             return default;
         }
-        public T GetComponentInChildren<T>()
-        {
-            foreach (var g in Engine.Tree(this)) { if (!g.activeInHierarchy) continue; var t = g.GetComponent<T>(); if (t != null) return t; }
-            return default;
-        }
         public T[] GetComponents<T>()
         {
             var r = new List<T>();
             foreach (var c in components) if (c is T t && !c.destroyed) r.Add(t);
             return r.ToArray();
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var g in Engine.all) if (g.name == name && g.activeInHierarchy) return g;
-            return null;
         }
     }
 
@@ -125,14 +110,12 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponents<T>() => go.GetComponents<T>();
     }
 
     // Rotation is kept but not applied: the game places things by position and scale only.
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -145,7 +128,6 @@ namespace UnityEngine
         public Transform root => _parent is null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
         public Transform Find(string n)
         {
             foreach (var c in children) if (c.name == n) return c;
@@ -189,7 +171,6 @@ namespace UnityEngine
                 else if (!value && live) { live = false; Engine.Send(this, "OnDisable"); }
             }
         }
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -208,7 +189,6 @@ namespace UnityEngine
             Engine.Step(c);
             return c;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (var c in Engine.routines) if (c.owner == (object)this) c.done = true; }
     }
 
@@ -248,7 +228,6 @@ namespace UnityEngine
             try { return m.Invoke(c, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
-        internal static bool Has(Component c, string msg) => Method(c.GetType(), msg) != null;
 
         // Awake the first time the behaviour's object is active in the hierarchy; OnEnable when it goes live.
         internal static void Wake(Component c)
@@ -312,7 +291,7 @@ namespace UnityEngine
             var made = new List<Component>();
             GameObject Copy(GameObject s, Transform p)
             {
-                var d = new GameObject(s.name) { layer = s.layer, tag = s.tag, active = s.active };
+                var d = new GameObject(s.name) { layer = s.layer, active = s.active };
                 map[s] = d; map[s.transform] = d.transform;
                 var st = s.transform; var dt = d.transform;
                 dt.localPosition = st.localPosition; dt.localScale = st.localScale; dt.rotation = st.rotation; dt.localEulerAngles = st.localEulerAngles;
@@ -412,7 +391,6 @@ namespace UnityEngine
             c.wait = y;
             c.frame = frame;
             if (y is WaitForSeconds w) c.until = Time.time + w.seconds;
-            else if (y is WaitForSecondsRealtime r) c.until = Time.unscaledTime + r.seconds;
         }
 
         internal static bool Ready(Coroutine c)
@@ -421,7 +399,6 @@ namespace UnityEngine
             switch (c.wait)
             {
                 case WaitForSeconds _: return Time.time >= c.until;
-                case WaitForSecondsRealtime _: return Time.unscaledTime >= c.until;
                 case WaitForEndOfFrame _: return false;
                 case Coroutine k: return k.done;
                 case AsyncOperation a: return a.isDone;

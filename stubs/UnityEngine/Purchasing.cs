@@ -58,7 +58,6 @@ namespace UnityEngine.Purchasing
     {
         readonly List<Product> list;
         internal ProductCollection(List<Product> list) { this.list = list; }
-        public Product[] all => list.ToArray();
         public Product WithID(string id) => list.Find(p => p.definition.id == id);
     }
     public class PurchaseEventArgs

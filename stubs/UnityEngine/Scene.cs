@@ -19,14 +19,12 @@ namespace UnityEngine
     }
     // A wait is measured from the moment it is yielded, so one instance can be yielded again and again.
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public abstract class CustomYieldInstruction { public abstract bool keepWaiting { get; } }
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
         public virtual bool isDone => done;
-        public float progress => isDone ? 1 : 0;
     }
 
     public static class Time
@@ -34,25 +32,20 @@ namespace UnityEngine
         internal static float levelLoad;
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
         public static float timeSinceLevelLoad => time - levelLoad;
-        public static int frameCount => Engine.frame;
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
 
     public static class Input
     {
-        internal static bool held, down, up;
+        internal static bool down, up;
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static int touchCount => held ? 1 : 0;
     }
 
     // Stand-in only: runs frames and feeds input, in place of the engine's player loop.
@@ -79,8 +72,8 @@ namespace UnityEngine
             foreach (var g in Engine.all.ToArray()) if (g.transform.parent is null) Engine.DestroyNow(g);
             Engine.all.Clear(); Engine.routines.Clear(); Engine.doomed.Clear(); Engine.later.Clear(); Engine.frame = 0;
             SceneManagement.SceneManager.Reset();
-            Input.keys.Clear(); Input.held = Input.down = Input.up = false; Input.mousePosition = Vector3.zero;
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.levelLoad = 0;
+            Input.keys.Clear(); Input.down = Input.up = false; Input.mousePosition = Vector3.zero;
+            Time.time = Time.deltaTime = Time.levelLoad = 0;
             Time.timeScale = 1;
             QuitRequested = false;
         }
@@ -88,8 +81,6 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Engine.frame++;
-            Time.unscaledDeltaTime = deltaTime;
-            Time.unscaledTime += deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             SceneManagement.SceneManager.RunPending();
@@ -112,23 +103,23 @@ namespace UnityEngine
         // to the collider nearest the camera under the point (any layer).
         public static void PointerDown(Vector2 screen)
         {
-            Input.mousePosition = screen; Input.down = Input.held = true;
+            Input.mousePosition = screen; Input.down = true;
             var cam = Camera.main;
             if (!cam) return;
             var hit = Physics2D.Raycast(cam.ScreenToWorldPoint(screen), Vector2.zero, float.PositiveInfinity, ~0);
             if (hit) foreach (var m in hit.collider.GetComponents<MonoBehaviour>()) if (m.live) Engine.Send(m, "OnMouseDown");
         }
-        public static void PointerUp(Vector2 screen) { Input.mousePosition = screen; Input.up = true; Input.held = false; }
+        public static void PointerUp(Vector2 screen) { Input.mousePosition = screen; Input.up = true; }
 
         public static void Drag(Vector2 from, Vector2 to)
         {
             PointerDown(from);
             Frame(0.02f);
-            var data = new PointerEventData { position = from, pressPosition = from };
+            var data = new PointerEventData();
             var handlers = new List<MonoBehaviour>();
             foreach (var m in Behaviours()) if (m.live && (m is IBeginDragHandler || m is IDragHandler || m is IEndDragHandler)) handlers.Add(m);
             foreach (var m in handlers) if (m is IBeginDragHandler h) h.OnBeginDrag(data);
-            Input.mousePosition = to; data.delta = to - from; data.position = to;
+            Input.mousePosition = to;
             foreach (var m in handlers) if (m is IDragHandler h && m) h.OnDrag(data);
             foreach (var m in handlers) if (m is IEndDragHandler h && m) h.OnEndDrag(data);
             PointerUp(to);
@@ -146,14 +137,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         static readonly List<(int index, AsyncOperation op)> pending = new List<(int, AsyncOperation)>();
-        static Scene active = new Scene { buildIndex = -1 };
+        static Scene active;
 
         // Stand-in only: registers a scene built by code; its build index is the registration order.
         public static void AddScene(string name, Action build)
@@ -174,7 +164,7 @@ namespace UnityEngine.SceneManagement
         }
 
         static int IndexOf(string n) => scenes.FindIndex(s => s.name == n);
-        internal static void Reset() { pending.Clear(); active = new Scene { buildIndex = -1 }; }
+        internal static void Reset() { pending.Clear(); active = default; }
         internal static void RunPending()
         {
             foreach (var p in pending.ToArray()) { pending.Remove(p); Load(p.index); p.op.done = true; }
@@ -187,7 +177,7 @@ namespace UnityEngine.SceneManagement
             if (index < 0 || index >= scenes.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded."); return; }
             foreach (var g in Engine.all.ToArray())
                 if (!g.destroyed && g.transform.parent is null && !g.keep) Engine.DestroyNow(g);
-            active = new Scene { name = scenes[index].name, buildIndex = index };
+            active = new Scene { name = scenes[index].name };
             Time.levelLoad = Time.time;
             Engine.born.Clear();
             Engine.building = true;
