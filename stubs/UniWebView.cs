@@ -4,7 +4,7 @@
  * on the main thread once the answer is in (a failed fetch raises nothing). Show marks the view as
  * shown. While it is shown, the back key (Escape) is passed to OnKeyCodeReceived as KEYCODE_BACK
  * and, with the back button enabled, asks OnShouldClose (no handler: yes) and hides the view.
- * Url, PageText and Shown let the player and the tests see what the view holds.
+ * PageText and Shown let the tests see what the view holds.
  */
 using System.Net.Http;
 using System.Threading.Tasks;

@@ -29,7 +29,7 @@ namespace UnityEngine
         static Dictionary<string, object> data;
         public static string FilePath { get => path; set { path = value; data = null; } }
 
-        static Dictionary<string, object> D
+        static Dictionary<string, object> Entries
         {
             get
             {
@@ -47,18 +47,18 @@ namespace UnityEngine
         public static void Save()
         {
             var file = new Dictionary<string, Dictionary<string, object>> { ["int"] = new(), ["string"] = new() };
-            foreach (var kv in D) file[kv.Value is int ? "int" : "string"][kv.Key] = kv.Value;
+            foreach (var kv in Entries) file[kv.Value is int ? "int" : "string"][kv.Key] = kv.Value;
             File.WriteAllText(path, JsonSerializer.Serialize(file));
         }
-        static void Set(string key, object value) { D[key] = value; Save(); }
+        static void Set(string key, object value) { Entries[key] = value; Save(); }
 
-        public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Entries.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Entries.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
-        public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) { D.Remove(key); Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
+        public static bool HasKey(string key) => Entries.ContainsKey(key);
+        public static void DeleteKey(string key) { Entries.Remove(key); Save(); }
+        public static void DeleteAll() { Entries.Clear(); Save(); }
     }
 
     public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

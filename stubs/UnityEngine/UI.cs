@@ -107,9 +107,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float v;
+        float current;
         public float minValue, maxValue = 1;
-        public float value { get => v; set => v = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => current; set => current = Mathf.Clamp(value, minValue, maxValue); }
     }
 
     public class InputField : Selectable
@@ -117,9 +117,9 @@ namespace UnityEngine.UI
         public class SubmitEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public Text textComponent;
-        string t = "";
+        string content = "";
         // Setting text shows it and does not send onEndEdit (the typist does, when done).
-        public string text { get => t; set { t = value ?? ""; if (textComponent) textComponent.text = t; } }
+        public string text { get => content; set { content = value ?? ""; if (textComponent) textComponent.text = content; } }
     }
 
     public class Dropdown : Selectable
@@ -128,7 +128,7 @@ namespace UnityEngine.UI
         public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
         public DropdownEvent onValueChanged = new DropdownEvent();
         public List<OptionData> options = new List<OptionData>();
-        int v;
-        public int value { get => v; set { if (v == value) return; v = value; onValueChanged.Invoke(v); } }
+        int selected;
+        public int value { get => selected; set { if (selected == value) return; selected = value; onValueChanged.Invoke(selected); } }
     }
 }
