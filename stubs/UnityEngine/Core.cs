@@ -220,7 +220,6 @@ namespace UnityEngine
     public class Font : Object
     {
         public Material material = new Material();
-        public Font() { }
         public Font(string name) { this.name = name; }
     }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
@@ -264,7 +263,6 @@ namespace UnityEngine
     {
         float t;
         internal Action<float> onTime;
-        public string name { get; internal set; }
         public float speed = 1;
         public float time { get => t; set { t = value; onTime?.Invoke(value); } }
     }
@@ -272,7 +270,7 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { name = newName, onTime = clip.onTime };
+        public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { onTime = clip.onTime };
         public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : null;
         public bool Play() => true;
     }
