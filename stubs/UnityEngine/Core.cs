@@ -29,7 +29,7 @@ namespace UnityEngine
         static Dictionary<string, object> data;
         public static string FilePath { get => path; set { path = value; data = null; } }
 
-        static Dictionary<string, object> D
+        static Dictionary<string, object> Entries
         {
             get
             {
@@ -47,18 +47,18 @@ namespace UnityEngine
         public static void Save()
         {
             var file = new Dictionary<string, Dictionary<string, object>> { ["int"] = new(), ["string"] = new() };
-            foreach (var kv in D) file[kv.Value is int ? "int" : "string"][kv.Key] = kv.Value;
+            foreach (var kv in Entries) file[kv.Value is int ? "int" : "string"][kv.Key] = kv.Value;
             File.WriteAllText(path, JsonSerializer.Serialize(file));
         }
-        static void Set(string key, object value) { D[key] = value; Save(); }
+        static void Set(string key, object value) { Entries[key] = value; Save(); }
 
-        public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Entries.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Entries.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
-        public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) { D.Remove(key); Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
+        public static bool HasKey(string key) => Entries.ContainsKey(key);
+        public static void DeleteKey(string key) { Entries.Remove(key); Save(); }
+        public static void DeleteAll() { Entries.Clear(); Save(); }
     }
 
     public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -141,7 +141,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public float aspect => Screen.width / (float)Screen.height;
 
@@ -221,7 +220,6 @@ namespace UnityEngine
     public class Font : Object
     {
         public Material material = new Material();
-        public Font() { }
         public Font(string name) { this.name = name; }
     }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
@@ -265,7 +263,6 @@ namespace UnityEngine
     {
         float t;
         internal Action<float> onTime;
-        public string name { get; internal set; }
         public float speed = 1;
         public float time { get => t; set { t = value; onTime?.Invoke(value); } }
     }
@@ -273,7 +270,7 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { name = newName, onTime = clip.onTime };
+        public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { onTime = clip.onTime };
         public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : null;
         public bool Play() => true;
     }

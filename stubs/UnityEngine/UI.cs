@@ -7,7 +7,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
 }
@@ -25,13 +24,11 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
     }
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
     }
 }
@@ -39,10 +36,7 @@ namespace UnityEngine.Events
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
-    public class PointerEventData
-    {
-        public Vector2 position, pressPosition, delta;
-    }
+    public class PointerEventData { }
     public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
@@ -71,7 +65,6 @@ namespace UnityEngine.UI
         public int fontSize = 14;
         public FontStyle fontStyle;
         public float lineSpacing = 1;
-        public TextAnchor alignment;
         public bool resizeTextForBestFit;
         public HorizontalWrapMode horizontalOverflow;
         public VerticalWrapMode verticalOverflow;
@@ -114,9 +107,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float v;
+        float current;
         public float minValue, maxValue = 1;
-        public float value { get => v; set => v = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => current; set => current = Mathf.Clamp(value, minValue, maxValue); }
     }
 
     public class InputField : Selectable
@@ -124,9 +117,9 @@ namespace UnityEngine.UI
         public class SubmitEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public Text textComponent;
-        string t = "";
+        string content = "";
         // Setting text shows it and does not send onEndEdit (the typist does, when done).
-        public string text { get => t; set { t = value ?? ""; if (textComponent) textComponent.text = t; } }
+        public string text { get => content; set { content = value ?? ""; if (textComponent) textComponent.text = content; } }
     }
 
     public class Dropdown : Selectable
@@ -135,7 +128,7 @@ namespace UnityEngine.UI
         public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
         public DropdownEvent onValueChanged = new DropdownEvent();
         public List<OptionData> options = new List<OptionData>();
-        int v;
-        public int value { get => v; set { if (v == value) return; v = value; onValueChanged.Invoke(v); } }
+        int selected;
+        public int value { get => selected; set { if (selected == value) return; selected = value; onValueChanged.Invoke(selected); } }
     }
 }
