@@ -1,5 +1,5 @@
-// Jobs 21 and 22 (issue 5): the background-coin panel after a long absence, its video ad from the server
-// in the web view, and the banner and image ads; complete or cancel reports back to the goal that asked.
+// The background-coin panel after a long absence, its video ad from the server in the web view,
+// and the banner and image ads; complete or cancel reports back to the goal that asked.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Board play (jobs 4-7, 9, 12): taps, boxes, merges, moves and swaps, level up and the car shop,
+// Board play: taps, boxes, merges, moves and swaps, level up and the car shop,
 // through the main scene's own handlers (tap button, taps on pieces, drags between tiles, shop rows).
 using System.Linq;
 using EnumCollection;

@@ -1,4 +1,4 @@
-// Jobs 8, 11, 13, 20, 21: idle income, the per-level helps, achievements, the test shop, away income.
+// Idle income, the per-level helps, achievements, the test shop, away income.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
-// Online jobs (14 leaderboard, 15 groups, 16 group help, 19 in-app shop, 23 manager message, 24 reset,
-// 26 the server calls no screen uses) and the client's error paths, against the server stand-in.
+// The online screens (leaderboard, groups, group help, in-app shop, manager message, reset), the server
+// calls no screen uses yet, and the client's error paths, against the server stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// The first-run tutorial (job 10): GuidClass steps 0-8, each moved on by the game's own calls as a
+// The first-run tutorial: GuidClass steps 0-8, each moved on by the game's own calls as a
 // new player plays them (guide button, box taps, a merge, taps, coins, the car shop, a purchase).
 using System.Linq;
 using UnityEngine;
