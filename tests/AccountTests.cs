@@ -12,7 +12,7 @@ public class AccountTests
     static Session Player(string prefs = null)
     {
         if (prefs == null)
-            using (var s = new Session()) { s.SignUp("Tester"); LocalDB.SetGuidIndex(8); prefs = s.Prefs; }
+            using (var s = new Session()) { s.SignUp("Tester"); LocalDB.SetGuidIndex((int)EnumCollection.GuidIndex.BuyElemanSpecials); prefs = s.Prefs; }
         var r = new Session(prefs);
         r.Until(() => r.Scene == "main");
         r.Frames(5);

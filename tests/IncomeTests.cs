@@ -18,7 +18,7 @@ public class IncomeTests
         {
             first.SignUp();
             var info = LocalDB.playergameInfoJson;
-            info["guidIndex"].AsInt = 8;
+            info["guidIndex"].AsInt = (int)EnumCollection.GuidIndex.BuyElemanSpecials;
             setup(info);
             LocalDB.PlayerGameInfo = info.ToString();
             PlayerPrefs.SetString("MessageArchive1", "seen");

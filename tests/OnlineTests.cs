@@ -40,7 +40,7 @@ public class OnlineTests
     {
         var s = new Session(serverUrl: serverUrl);
         s.SignUp(nickname);
-        LocalDB.SetGuidIndex(8);
+        LocalDB.SetGuidIndex((int)EnumCollection.GuidIndex.BuyElemanSpecials);
         edit?.Invoke(LocalDB.playergameInfoJson);
         LocalDB.PlayerGameInfo = LocalDB.playergameInfoJson.ToString();
         LocalDB.CatchPlayerGameInfo(LocalDB.PlayerGameInfo);
