@@ -60,7 +60,7 @@ public class NewWebRequest
 
 
             UnityWebRequest www = UnityWebRequest.Post(URL, Form);
-            www.timeout = 30;
+            www.timeout = timeOut;
 
             yield return www.SendWebRequest();
 
@@ -131,7 +131,7 @@ public class NewWebRequest
 
             }
             UnityWebRequest www = UnityWebRequest.Get(URL + "?" + dataSection);
-            www.timeout = 30;
+            www.timeout = timeOut;
 
             yield return www.SendWebRequest();
 
