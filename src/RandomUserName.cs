@@ -10,12 +10,12 @@ public class RandomUserName : MonoBehaviour
     {
         if (LocalDB.Username == string.Empty)
         {
-            string temp = "Guest " + Random.Range(110, 987) + Random.Range(139, 887) + Random.Range(109, 975);
+            string guestName = "Guest " + Random.Range(110, 987) + Random.Range(139, 887) + Random.Range(109, 975);
 
-            userNameField.text = temp;
-            userNameField.textComponent.text = temp;
+            userNameField.text = guestName;
+            userNameField.textComponent.text = guestName;
 
-            LocalDB.Username = temp;
+            LocalDB.Username = guestName;
         }
         else
         {
