@@ -55,14 +55,14 @@ public class GroupMember : ParentMono
         double coinCount = double.Parse(node["coin"].Value);
         // double.Parse throws on a coin value that is not a number, which stops SetInfo before
         // groupName and groupId are replaced.
-        string mass = DoubleToSimple(coinCount);
-        coinCountText.SetDirectText(EnumCollection.GameText.None, mass);
+        string coinText = DoubleToSimple(coinCount);
+        coinCountText.SetDirectText(EnumCollection.GameText.None, coinText);
 
         //groupName
         groupName = node["name"].Value;
         groupId = node["id"].Value;
-        string NN = ReturnSortedLines(groupName,10);
-        groupNameText.SetDirectText(EnumCollection.GameText.None, System.Collections.Fa.faConvert(NN));
+        string sortedLine = ReturnSortedLines(groupName,10);
+        groupNameText.SetDirectText(EnumCollection.GameText.None, System.Collections.Fa.faConvert(sortedLine));
     }
 
 

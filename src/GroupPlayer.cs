@@ -40,8 +40,8 @@ public class GroupPlayer : ParentMono
 
         playerCoin.SetDirectText(EnumCollection.GameText.None, DoubleToSimple(node["coin"].AsDouble));
 
-        string NN = ReturnSortedLines(node["nickname"].Value, 10);
-        playerName.SetDirectText(EnumCollection.GameText.None, NN);
+        string sortedLine = ReturnSortedLines(node["nickname"].Value, 10);
+        playerName.SetDirectText(EnumCollection.GameText.None, sortedLine);
 
         RequestedEleman.sprite = GameContent.Instance.ReturnCarSprite(requestedElemanId);
 
