@@ -109,7 +109,7 @@ public class LeaderBoard : MonoBehaviour
             }
 
             //place and instantiate gap for low level players
-            if (i == (9) && topScoreNode.Count > 10)
+            if (i == 9 && topScoreNode.Count > 10)
             {
                 // Runs after the tenth row (i == 9) only when the list has more than ten entries.
                 // For example, 12 entries give ten rows, the gap and two rows, while exactly 10
