@@ -1,4 +1,4 @@
-// Jobs 8, 11, 13, 20, 21: idle income, the per-level helps, achievements, the test shop, away income.
+// Idle income, the per-level helps, achievements, the test shop, away income.
 using System;
 using System.IO;
 using System.Linq;
@@ -18,7 +18,7 @@ public class IncomeTests
         {
             first.SignUp();
             var info = LocalDB.playergameInfoJson;
-            info["guidIndex"].AsInt = 8;
+            info["guidIndex"].AsInt = (int)EnumCollection.GuidIndex.BuyElemanSpecials;
             setup(info);
             LocalDB.PlayerGameInfo = info.ToString();
             PlayerPrefs.SetString("MessageArchive1", "seen");
