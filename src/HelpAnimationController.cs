@@ -279,6 +279,10 @@ public class HelpAnimationController : ParentMono
         }
 
         
+        if (currentStep < steps & nextButton != null)
+        {
+            nextButton.SetActive(true);
+        }
     }
 
     public void closeHelp()

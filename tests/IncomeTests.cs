@@ -174,6 +174,11 @@ public class IncomeTests
         s.Click("help1Button");
         Assert.True(Session.Active("helpPanel"));
         Assert.True(Session.Active("step0") && !Session.Active("step2"));
+        Assert.True(Session.Active("helpNextButton") && !Session.Active("helpPreviousButton"));
+        s.Click("helpNextButton"); // a help seen to its end can be stepped through again
+        Assert.True(Session.Active("step1") && Session.Active("helpPreviousButton"));
+        s.Click("helpPreviousButton");
+        Assert.True(Session.Active("step0") && !Session.Active("helpPreviousButton"));
         c = Coins;
         Press("helpCloseButton");
         Assert.Equal(c, Coins);
