@@ -34,7 +34,7 @@ public class ParentMono : MonoBehaviour
     public WaitForSeconds TwoSecountWaite = new WaitForSeconds(2);
     public WaitForSeconds TwoAndHalfSecountWaite = new WaitForSeconds(2.5f);
     public WaitForSeconds ThreeSecountWaite = new WaitForSeconds(3);
-    public WaitForSeconds sixteenSecoundWait = new WaitForSeconds(60);
+    public WaitForSeconds sixtySecoundWait = new WaitForSeconds(60);
     public WaitForSeconds tenSecondWaite = new WaitForSeconds(10);
     public WaitForSeconds twentSecoundAwaite = new WaitForSeconds(20);
     #endregion
